@@ -1,0 +1,120 @@
+using System;
+using System.Threading;
+using System.Collections.Generic;
+using SolleNix.Scripts;
+
+/// <summary>
+/// Executes the tasks in a separate thread when one is moved to the queue
+/// </summary>
+namespace SolleNix.AISG
+{
+	/// <summary>
+	/// One background thread that runs queued tasks in order, one at a time.
+	/// </summary>
+	public class AISGThreadPool : IDisposable
+	{
+		/// <summary>
+		/// Auto-reset, so each Set wakes the worker once; tasks queued before the wait are still
+		/// found, because the queue is checked first.
+		/// </summary>
+		private EventWaitHandle _whandle = new AutoResetEvent(false);
+
+		private readonly object _taskQLocker = new object();
+		private Queue<AISGTask> task_q = new Queue<AISGTask>();
+
+		public readonly object _locker = new object();
+		private Thread _worker;
+		private bool _exitThread;
+
+		private static AISGThreadPool _sharedInstance = new AISGThreadPool();
+
+		public static AISGThreadPool getSharedAISGThreadPool()
+		{
+			return _sharedInstance;
+		}
+
+		public AISGThreadPool()
+		{
+			task_q = new Queue<AISGTask>();
+			_exitThread = false;
+			_worker = new Thread(DoWork);
+			_worker.IsBackground = true;
+			_worker.Start();
+		}
+
+		public void EnqueueTask(AISGTask task)
+		{
+			lock (_taskQLocker) {
+				task_q.Enqueue(task);
+			}
+			_whandle.Set();
+		}
+
+		public void ExitThread()
+		{
+			lock (_locker) {
+				_exitThread = true;
+			}
+		}
+
+		public void Dispose()
+		{
+			ExitThread();
+			_whandle.Set();
+			_worker.Join();
+			_whandle.Close();
+		}
+
+		/// <summary>
+		/// A task already dequeued when exit is seen is dropped without running.
+		/// </summary>
+		public void DoWork(object obj)
+		{
+			while (true) {
+				AISGTask task = null;
+				lock (_taskQLocker) {
+					if (task_q.Count > 0) {
+						task = task_q.Dequeue();
+					}
+				}
+				if (_exitThread) {
+					break;
+				}
+
+				if (task != null) {
+					// Poller tasks are matched by type name and run directly; MethodName and Args
+					// are ignored.
+					if (task.ClassName != null && task.ClassName.ToString().Equals("SolleNix.AISG.AISGPoller")) {
+						AISGPoller.getSharedInstance().poll(null);
+						continue;
+					}
+					AISGTask.ScriptTaskEventArgs args = new AISGTask.ScriptTaskEventArgs();
+					try {
+						if (string.IsNullOrEmpty(task.MethodName))
+							throw new Exception("Method Name is null!");
+						args.TestResults = (TestResult)task.ClassName
+							.InvokeMember(task.MethodName,
+								System.Reflection.BindingFlags.Static
+								| System.Reflection.BindingFlags.Public
+								| System.Reflection.BindingFlags.InvokeMethod,
+								null, null,
+								new object[] { task.Args });
+					} catch (Exception e) {
+						// On failure the result is also written to the first argument, so the
+						// task's first argument must be a script args object.
+						args.TestResults = new TestResult(TestResult.enumTestStatus.Fail, e.Message);
+						if (task.ClassName == typeof(RetVendorCommandScript)) {
+							((RetVendorCommandScript.RetVendorScriptArgs)task.Args[0]).Result = args.TestResults;
+						} else {
+							((SharedScript.ShareScriptArgs)task.Args[0]).Result = args.TestResults;
+						}
+					}
+					task.taskCompletedEventCallBack(args);
+				} else {
+					// better sleep a bit
+					_whandle.WaitOne();
+				}
+			}
+		}
+	}
+}
