@@ -1,6 +1,6 @@
 using SolleNix.AISG;
 using SolleNix.Scripts;
-using SolleNix.Scripts.RetVendorCommandScript;
+using static SolleNix.Scripts.RetVendorCommandScript;
 using static SolleNix.Scripts.SharedScript;
 using System;
 using System.Collections.Generic;

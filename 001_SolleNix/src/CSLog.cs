@@ -178,11 +178,39 @@ namespace SolleNix
             public class LogTest
             {
                 /// <summary>
-                /// Only builds a failed TestResult; nothing is logged.
+                /// Errors since the last Init; Error runs on the task worker, so it is counted with
+                /// Interlocked.
+                /// </summary>
+                private static int _errorCount = 0;
+
+                /// <summary>
+                /// Starts a new count of errors.
+                /// </summary>
+                public static void Init()
+                {
+                    Interlocked.Exchange(ref _errorCount, 0);
+                }
+
+                /// <summary>
+                /// Only builds a failed TestResult and counts it; nothing is logged.
                 /// </summary>
                 public static TestResult Error(string msg)
                 {
+                    Interlocked.Increment(ref _errorCount);
                     return new TestResult(TestResult.enumTestStatus.Fail, msg);
+                }
+
+                /// <summary>
+                /// Number of Error calls since the last Init.
+                /// </summary>
+                public static int GetErrorCount()
+                {
+                    return Interlocked.CompareExchange(ref _errorCount, 0, 0);
+                }
+
+                public static void Step(string msg)
+                {
+                    CSLog.Output.WriteLine("Step -> " + msg);
                 }
                 public static void Info(string msg)
                 {

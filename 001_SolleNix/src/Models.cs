@@ -20,6 +20,18 @@ namespace SolleNix
         public long Temp { get; set; } = 0;
 
         public string ProtocolMode { get; set; } = string.Empty;
+
+        /// <summary>
+        /// Back to the start values, before a new reading.
+        /// </summary>
+        public void Clear()
+        {
+            OrdVolt = 0;
+            AISG1Volt = 0;
+            Current = 0;
+            Temp = 0;
+            ProtocolMode = string.Empty;
+        }
     }
 
 
@@ -191,6 +203,18 @@ namespace SolleNix
         public uint ZeroPositionReading { get; set; } = 0;
         public uint DirectionSetting { get; set; } = 0;
         public uint Status { get; set; } = 0;
+
+        /// <summary>
+        /// Back to the start values, before a new reading.
+        /// </summary>
+        public void Clear()
+        {
+            AbsolutePosition = 0;
+            RelativePosition = 0;
+            ZeroPositionReading = 0;
+            DirectionSetting = 0;
+            Status = 0;
+        }
     }
     
 

@@ -1,7 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using SolleNix.AISG.Fields;
+using static SolleNix.AISG.Fields;
 
 namespace SolleNix
 {

@@ -11,6 +11,7 @@ namespace Swap_Configuration
         Moving = 2,
         ColdDown = 3,
     }
+#if SWAP_AISG_COPY // out of the build: the program uses SolleNix.enumProtocolMode and the SolleNix.AISG enums
 
     public enum enumProtocolMode
     {
@@ -55,3 +56,6 @@ namespace Swap_Configuration.AISG
         enumMRETDevice = 0x11,
     }
 }
+#else
+}
+#endif

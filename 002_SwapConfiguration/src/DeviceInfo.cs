@@ -1,5 +1,10 @@
 using System;
 using System.Collections.Generic;
+using SolleNix;
+using AISG = SolleNix.AISG;
+using DeviceHeader = SolleNix.AntennaHeader;
+using AntConfigData = SolleNix.AntennaConfigData;
+using AntDriveConfig = SolleNix.AISG.AntennaDriveConfig;
 
 namespace Swap_Configuration
 {

@@ -5,6 +5,7 @@ using System.Linq;
 using System.Text;
 using System.Windows.Forms;
 using System.Runtime.InteropServices;
+using SolleNix;
 
 namespace Swap_Configuration
 {
@@ -29,6 +30,7 @@ namespace Swap_Configuration
             }
             public string data { get; set; }
         }
+#if SWAP_OWN_TESTRESULT // out of the build: the TestResult below is a SolleNix.TestResult
         public class TestResult
         {
             /// <summary>
@@ -130,6 +132,31 @@ namespace Swap_Configuration
                 }
             }
         }
+#else
+        /// <summary>
+        /// SolleNix.TestResult with 002's constructors; UpdateResult keeps 002's "; " separator
+        /// (SolleNix.TestResult joins with a new line).
+        /// </summary>
+        public class TestResult : SolleNix.TestResult
+        {
+            public TestResult() { }
+            public TestResult(enumTestStatus status) : base(status) { }
+            public TestResult(enumTestStatus status, string result) : base(status, result) { }
+            public TestResult(SolleNix.TestResult result) : base(result.status, result.results) { }
+            public new void UpdateResult(SolleNix.TestResult result)
+            {
+                if (result.status == enumTestStatus.Fail)
+                {
+                    status = result.status;
+                }
+                if (results != string.Empty)
+                {
+                    results += "; ";
+                }
+                results += result.results;
+            }
+        }
+#endif
 
 
         

@@ -1,7 +1,9 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using Swap_Configuration.AISG;
+using SolleNix;
+using SolleNix.AISG;
+using AntDriveConfig = SolleNix.AISG.AntennaDriveConfig;
 using System.Windows.Forms;
 using System.IO;
 using Swap_Configuration.TestTilt;
@@ -298,8 +300,8 @@ namespace Swap_Configuration
                     else if (dut.Information.ProductType.ToUpper().Contains("COMMRET1"))
                     {
                         subunit.Information.TiltID = dut.Information.DeviceID.Substring(dut.Information.DeviceID.Length - testParam.SuffixDigits, testParam.SuffixDigits);
-                        dev.invokeProcedure(dev.InvokeGetDeviceData, 1000, new List<object> { new SRETDevice.GetDeviceDataArgs(Swap_Configuration.AISG.Fields.enumFieldNo.enumAntennaModel) });
-                        string file = Path.Combine(Global.ExecutablePath, dev.Subunits[0].getField(Swap_Configuration.AISG.Fields.enumFieldNo.enumAntennaModel).ConvertRawValueTostring() + ".ngcr");
+                        dev.invokeProcedure(dev.InvokeGetDeviceData, 1000, new List<object> { new SRETDevice.GetDeviceDataArgs(SolleNix.AISG.Fields.enumFieldNo.enumAntennaModel) });
+                        string file = Path.Combine(Global.ExecutablePath, dev.Subunits[0].getField(SolleNix.AISG.Fields.enumFieldNo.enumAntennaModel).ConvertRawValueTostring() + ".ngcr");
                         subunit.Information.MotoNum = Convert.ToInt32(dut.Information.DeviceID.Substring(dut.Information.DeviceID.Length - 1, 1));
 
                         if (File.Exists(file))
@@ -839,13 +841,13 @@ namespace Swap_Configuration
                             // For every subunit, the antenna model and the minimum and maximum
                             // supported tilt are read in this order, one task per field. This
                             // comes after all tilt reads of the DUT.
-                            Swap_Configuration.AISG.Fields.enumFieldNo[] fieldNoArray =
-                                {   Swap_Configuration.AISG.Fields.enumFieldNo.enumAntennaModel,
-                                    Swap_Configuration.AISG.Fields.enumFieldNo.enumMinSupportedTilt,
-                                    Swap_Configuration.AISG.Fields.enumFieldNo.enumMaxSupportedTilt
+                            SolleNix.AISG.Fields.enumFieldNo[] fieldNoArray =
+                                {   SolleNix.AISG.Fields.enumFieldNo.enumAntennaModel,
+                                    SolleNix.AISG.Fields.enumFieldNo.enumMinSupportedTilt,
+                                    SolleNix.AISG.Fields.enumFieldNo.enumMaxSupportedTilt
                                 };
 
-                            foreach (Swap_Configuration.AISG.Fields.enumFieldNo fieldType in fieldNoArray)
+                            foreach (SolleNix.AISG.Fields.enumFieldNo fieldType in fieldNoArray)
                             {
                                 testResult = new Global.TestResult(Global.TestResult.enumTestStatus.Pass);
                                 // The task arguments carry no field number. The field to read is

@@ -100,14 +100,15 @@ namespace SolleNix.AISG
 								null, null,
 								new object[] { task.Args });
 					} catch (Exception e) {
-						// On failure the result is also written to the first argument, so the
-						// task's first argument must be a script args object.
+						// On failure the result is also merged into the result object the first
+						// argument carries (001 and 002 script and download args); any other
+						// argument, or none (Args null), still completes the task.
 						args.TestResults = new TestResult(TestResult.enumTestStatus.Fail, e.Message);
-						if (task.ClassName == typeof(RetVendorCommandScript)) {
-							((RetVendorCommandScript.RetVendorScriptArgs)task.Args[0]).Result = args.TestResults;
-						} else {
-							((SharedScript.ShareScriptArgs)task.Args[0]).Result = args.TestResults;
-						}
+						object arg = task.Args != null && task.Args.Count > 0 ? task.Args[0] : null;
+						TestResult carried = (arg as RetVendorCommandScript.RetVendorScriptArgs)?.Result ?? (arg as SharedScript.ShareScriptArgs)?.Result
+							?? (arg as SharedScript.AISG20DownloadArgs)?.Result ?? (arg as Swap_Configuration.TestTilt.SharedScript.ShareScriptArgs)?.Result
+							?? (arg as Swap_Configuration.TestTilt.SharedScript.AISG20DownloadArgs)?.ReturnResult;
+						carried?.UpdateResult(args.TestResults);
 					}
 					task.taskCompletedEventCallBack(args);
 				} else {

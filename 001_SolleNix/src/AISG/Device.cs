@@ -1,6 +1,6 @@
 using System;
 using System.Collections.Generic;
-using CSLog.Output;
+using static SolleNix.CSLog.Output;
 
 namespace SolleNix.AISG
 {
@@ -44,6 +44,13 @@ namespace SolleNix.AISG
         {
             get { return _uniqueID; }
             set { _uniqueID = value; }
+        }
+
+        string _pcbSn;
+        public string PcbSn
+        {
+            get { return _pcbSn; }
+            set { _pcbSn = value; }
         }
 
         public byte AISGPort { get; set; } = 0;
@@ -173,6 +180,43 @@ namespace SolleNix.AISG
             }
         }
 
+        /// <summary>
+        /// Any product number containing COMMRET2S is rejected before the broader COMMRET2 check,
+        /// which would otherwise match it. For COMMRET2 or COMMRET3, the software version must have
+        /// a major number above 0 or a minor number above 44. For example, "0.45" passes and "0.44"
+        /// fails.
+        /// </summary>
+        public bool SupportedEncoder()
+        {
+            if (_prodNr.ToUpper().Contains("COMMRET2S"))
+            {
+                return false;
+            }
+            if (_prodNr.ToUpper().Contains("COMMRET2") || _prodNr.ToUpper().Contains("COMMRET3"))
+            {
+                // A version string without a dot, or with non-numeric parts, throws an exception
+                // here, and that is reported as unsupported. A null product number throws before
+                // this point and is not caught.
+                try
+                {
+                    string[] versionNumber = _swVer.Split('.');
+                    if (Convert.ToInt32(versionNumber[0]) > 0)
+                    {
+                        return true;
+                    }
+                    if (Convert.ToInt32(versionNumber[1]) > 44)
+                    {
+                        return true;
+                    }
+                }
+                catch (Exception)
+                {
+                    return false;
+                }
+            }
+            return false;
+        }
+
         public bool SupportJamRetries
         {
             get { return _supportJamRetries; }
@@ -195,6 +239,20 @@ namespace SolleNix.AISG
         {
             get { return _serialNr; }
             set { _serialNr = value; }
+        }
+
+        string _antSerial;
+        public string AntSerial
+        {
+            get { return _antSerial; }
+            set { _antSerial = value; }
+        }
+
+        string _antModel;
+        public string AntModel
+        {
+            get { return _antModel; }
+            set { _antModel = value; }
         }
 
         public string HwVer
@@ -1247,7 +1305,7 @@ namespace SolleNix.AISG
         /// except no_error and fail_retcode, so a device rejection still counts as responding.
         /// </summary>
         public InvokeProcedure.enumRetVal invokeProcedure(InvokeProcedureDelegate proc,
-            long timeout_msec, List<object> args)
+            long timeout_msec, List<object> args = null)
         {
             InvokeProcedure.enumRetVal _ret;
             PollStopwatchTimer sw = new PollStopwatchTimer();

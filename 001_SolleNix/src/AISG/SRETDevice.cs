@@ -1,4 +1,3 @@
-using CalvoTor;
 using System;
 using System.Collections.Generic;
 using System.Collections;
@@ -306,6 +305,163 @@ namespace SolleNix.AISG
                     _invokeGetTilt = new Device.InvokeProcedureDelegate(GetTilt);
                 }
                 return _invokeGetTilt;
+            }
+        }
+
+        private Device.InvokeProcedureDelegate _invokeGetDeviceData = null;
+        /// <summary>
+        /// Reads one standard field (endpoint 0x0f) into subunit 0's field list. The field is
+        /// created if it is missing, and its raw bytes are overwritten.
+        /// </summary>
+        InvokeProcedure.enumRetVal GetDeviceData(System.Collections.Generic.List<Object> args)
+        {
+            GetDeviceDataArgs param = (GetDeviceDataArgs)args[0];
+            // A disconnected link returns disconnected here, where the other commands return
+            // fail_retcode.
+            if (!Disconnected)
+            {
+                // Create command message
+                if (!Busy)
+                {
+                    SeqNo = (byte)((SeqNo + 1) & 0x07);
+                    AISGComm.msg_out.frameType = AISGComm.FrameType.frmtHDLCCmdI;
+                    // Uses the negotiated AISG version, unlike the proprietary commands, which
+                    // always use 2.0.
+                    AISGComm.aisgMsgOutAddEp(0x0f, AISGVersion);
+                    // The field number of Get data command
+                    AISGComm.aisgMsgOutAddOctet((byte)param.fieldNo, 0);
+                }
+                else
+                {
+                    AISGComm.msg_out.frameType = AISGComm.FrameType.frmtHDLCCmdRR;
+                }
+
+                //AISG frame
+                AISGComm.msg_out.address = Address;
+                AISGComm.msg_out.seqNo = SeqNo;
+                AISGComm.msg_out.ackNo = AckNo;
+                AISGComm.msg_out.pf = 1;
+                AISGComm.msg_out.parameters = new AISGComm.Identifier();
+
+                AISGComm.SendMsgWithTimeOut(500);
+
+                if (!AISGComm.aisg_no_reply && !AISGComm.messageGarbled)
+                {
+                    switch (AISGComm.msg_in.frameType)
+                    {
+                        case AISGComm.FrameType.frmtHDLCCmdI:
+                            //Decode response message
+                            int retVal = AISGComm.decodeMsgIn(this);
+                            if (AISGComm.CheckErrorInDecodeMsgInResult(retVal, (int)AISGComm.decodeMsgInError.ERR_DECODEMSG_NO_ERROR))
+                            {
+                                //AISG frame
+                                AckNo = (byte)((AckNo + 1) & 0x07);
+                                //Command not in progress
+                                Busy = false;
+                                //Restart poll timer
+                                PollStopWatch.Restart();
+
+                                if (AISGComm.msg_in.payload.Length > 0)
+                                {
+                                    // In this reply, byte 0 is the return code and the data starts
+                                    // at byte 1.
+                                    if (AISGComm.msg_in.payload[0] == 0x00)
+                                    {
+                                        if (AISGComm.msg_in.payload.Length > 1)
+                                        {
+                                            // Requires subunit 0 to exist, which connectToBus
+                                            // ensures.
+                                            Fields new_field = Subunits[0].getField(param.fieldNo);
+                                            if (new_field == null)
+                                            {
+                                                new_field = new Fields();
+                                                new_field.FieldNo = param.fieldNo;
+                                                Subunits[0].fields.Add(new_field);
+                                            }
+                                            // The raw value is stored before its length is
+                                            // validated, so a reply with the wrong length still
+                                            // updates the field but returns invalid_response.
+                                            new_field.CopyRawValue(AISGComm.msg_in.payload, 1, AISGComm.msg_in.payload.Length - 1);
+
+                                            // For 3GPP releases 6 to 10, an ASCII field may come
+                                            // back as a single null data byte (payload length 2).
+                                            // That is accepted as an empty value.
+                                            if (new_field.IsFieldValueNull() && new_field.IsASCIIField()
+                                                && ((int)ThreeGPPRelease >= 6 && (int)ThreeGPPRelease <= 10) && (AISGComm.msg_in.payload.Length == 2))
+                                                return InvokeProcedure.enumRetVal.no_error;
+
+                                            // Otherwise the payload must be exactly the AISG 2.0
+                                            // field length plus the return code byte.
+                                            if (AISGComm.msg_in.payload.Length == (Fields.getFieldLength(param.fieldNo, enumAISGVersion.enumAISG20) + 1))
+                                            {
+                                                return InvokeProcedure.enumRetVal.no_error;
+                                            }
+                                        }
+                                    }
+                                    else if (AISGComm.msg_in.payload[0] == 0x0b)
+                                    {
+                                        return InvokeProcedure.enumRetVal.fail_retcode;
+                                    }
+                                }
+                            }
+                            if (AISGComm.CheckErrorInDecodeMsgInResult(retVal, (int)AISGComm.decodeMsgInError.ERR_DEVICE_ALARM_INDICATION))
+                            {
+                                AckNo = (byte)((AckNo + 1) & 0x07);
+                                Busy = true;
+                                return InvokeProcedure.enumRetVal.busy;
+                            }
+                            break;
+                        case AISGComm.FrameType.frmtHDLCRespRR:
+                            /* during command execution device is busy
+                             * but it can respond to link layer */
+                            if ((AISGComm.msg_in.frameType == AISGComm.FrameType.frmtHDLCRespRR) && (((SeqNo + 1) & 0x07) == AISGComm.msg_in.ackNo))
+                            {
+                                Busy = true;
+                                return InvokeProcedure.enumRetVal.busy;
+                            }
+                            break;
+                        case AISGComm.FrameType.frmtHDLCCmdDISC:
+                            //Device is disconnected
+                            Disconnected = true;
+                            return InvokeProcedure.enumRetVal.disconnected;
+                    }
+
+                }
+
+                return InvokeProcedure.enumRetVal.invalid_response;
+            }
+            else
+            {
+                return InvokeProcedure.enumRetVal.disconnected;
+            }
+
+        }
+        public Device.InvokeProcedureDelegate InvokeGetDeviceData
+        {
+            get
+            {
+                if (_invokeGetDeviceData == null)
+                {
+                    _invokeGetDeviceData = new Device.InvokeProcedureDelegate(GetDeviceData);
+                }
+                return _invokeGetDeviceData;
+            }
+        }
+
+        /// <summary>
+        /// Names the field to read in GetDeviceData.
+        /// </summary>
+        public class GetDeviceDataArgs
+        {
+            public Fields.enumFieldNo fieldNo
+            {
+                get;
+                set;
+            }
+
+            public GetDeviceDataArgs(Fields.enumFieldNo fieldNo)
+            {
+                this.fieldNo = fieldNo;
             }
         }
         #endregion InvokeProcedureDelegate

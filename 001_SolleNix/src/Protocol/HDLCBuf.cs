@@ -6,6 +6,15 @@ namespace SolleNix.Protocol
     {
         public HDLCBuf() { }
 
+        /// <summary>
+        /// A buffer to decode: one frame from the address octet to the end of the information field.
+        /// </summary>
+        public HDLCBuf(byte[] frame)
+        {
+            _buff = frame;
+            _buf_dec = new BufDec { buf_cnt = new BufCnt(), bytes_left = frame.Length };
+        }
+
         public enum AISGVersion
         {
             AISG11 = 0x01,
@@ -355,6 +364,9 @@ namespace SolleNix.Protocol
         private bool _garbled = false;
 
         public AISGVersion version { get; set; }
+        public CtlOctet ctl { get { return _ctl; } }
+        public Identifier parameters { get { return _parameters; } }
+        public byte[] payload { get { return _payload; } }
         public byte address
         {
             get
@@ -481,7 +493,7 @@ namespace SolleNix.Protocol
             // decode control field group identifier
             _t = GetOctet();
 
-            if (Identifier.HDLC_GROUP_IDENTIFIER != _t)
+            if (Identifier.USER_GROUP_IDENTIFIER != _t)
             {
                 validFlag = false;
                 return validFlag;

@@ -1,11 +1,11 @@
 using SolleNix.AISG;
-using CSLog.Output;
+using static SolleNix.CSLog.Output;
 using System;
 using System.Collections.Generic;
 using System.Threading;
 using static SolleNix.AISG.AISGComm;
 using static SolleNix.Scripts.SharedScript;
-using static TestResult;
+using static SolleNix.TestResult;
 
 namespace SolleNix.Scripts
 {

@@ -4,8 +4,7 @@ using SolleNix.AISG;
 using System;
 using System.Threading;
 using System.Diagnostics;
-using SolleNix.GARMENIX_GUI.Controls;
-using CSLog;
+using static SolleNix.CSLog;
 
 namespace SolleNix.Scripts
 {

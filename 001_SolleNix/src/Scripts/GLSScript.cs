@@ -5,7 +5,7 @@ using System.Windows.Forms;
 using SolleNix;
 using SolleNix.AISG;
 using SolleNix.Scripts;
-using CSLog.Output;
+using static SolleNix.CSLog.Output;
 using static SolleNix.Scripts.SharedScript;
 
 namespace SolleNix.Scripts

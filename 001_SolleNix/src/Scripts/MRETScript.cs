@@ -1,6 +1,5 @@
 using SolleNix.AISG;
-using CSLog.Output;
-using CSUI;
+using static SolleNix.CSLog.Output;
 using System;
 using System.Collections.Generic;
 using System.Linq;

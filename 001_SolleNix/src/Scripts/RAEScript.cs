@@ -2,7 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using SolleNix.AISG;
-using LogTest = CSLog.Output.LogTest;
+using LogTest = SolleNix.CSLog.Output.LogTest;
 using SolleNix.Scripts;
 
 namespace SolleNix.Scripts

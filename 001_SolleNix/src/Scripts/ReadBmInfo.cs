@@ -1,6 +1,5 @@
-using SolleNix.GARMENIX_GUI.Controls;
 using SolleNix.Scripts;
-using CSLog;
+using static SolleNix.CSLog;
 using System;
 using System.Windows.Forms;
 

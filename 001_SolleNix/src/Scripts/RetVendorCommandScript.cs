@@ -7,8 +7,8 @@ using System.Text;
 using System.Threading;
 using SolleNix.AISG;
 using enumFieldNo = SolleNix.AISG.Fields.enumFieldNo;
-using CSLog;
-using CSLog.Output;
+using static SolleNix.CSLog;
+using static SolleNix.CSLog.Output;
 
 namespace SolleNix.Scripts
 {

@@ -4,7 +4,7 @@ using System.Collections.Generic;
 using System.Linq;
 using System.Management;
 using System.Windows.Forms;
-using LogTest = CSLog.Output.LogTest;
+using LogTest = SolleNix.CSLog.Output.LogTest;
 
 namespace SolleNix.Scripts
 {

@@ -164,6 +164,7 @@ namespace SolleNix.UserControls
             this.pictureBoxProduct.SizeMode = System.Windows.Forms.PictureBoxSizeMode.Zoom;
             this.pictureBoxProduct.TabIndex = 12;
             this.pictureBoxProduct.TabStop = false;
+            this.pictureBoxProduct.DoubleClick += new System.EventHandler(this.pictureBoxProduct_DoubleClick_1);
             // 
             // btnReadData
             // 
@@ -239,6 +240,7 @@ namespace SolleNix.UserControls
             this.AutoScaleDimensions = new System.Drawing.SizeF(6F, 13F);
             this.AutoScaleMode = System.Windows.Forms.AutoScaleMode.Font;
             this.Controls.Add(this.grpMain);
+            this.ContextMenuStrip = this.contextMenuStrip1;
             this.Margin = new System.Windows.Forms.Padding(0);
             this.Name = "uDevicePanel";
             this.Size = new System.Drawing.Size(370, 373);

@@ -1,8 +1,8 @@
 using SolleNix.AISG;
 using SolleNix.Scripts;
 using SolleNix.Tools;
-using CSLog;
-using CSLog.Output;
+using static SolleNix.CSLog;
+using static SolleNix.CSLog.Output;
 using System;
 using System.ComponentModel;
 using System.Drawing;

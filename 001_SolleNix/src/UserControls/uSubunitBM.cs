@@ -37,6 +37,16 @@ namespace SolleNix.UserControls
         private Label label10;
         private TextBox txtCaltavelLatitude;
         private Label label9;
+        private Button btnGetADCData;
+        private Button btnGetGPSData;
+        private Button btnGET_INSTANTANEOUS_ANGLES;
+        private Button btnSetSN;
+        private Button btnGetRx0CN0;
+        private Button btnGetRx0Az;
+        private Button btnGetRx0Elev;
+        private Button btnGetRx1CN0;
+        private Button btnGetRx1Az;
+        private Button btnGetRx1Elev;
         private DUT _dut = null;
         private string _subunitNr = string.Empty;
         private System.ComponentModel.IContainer components = null;
@@ -432,6 +442,16 @@ namespace SolleNix.UserControls
             this.label10 = new System.Windows.Forms.Label();
             this.txtCaltavelLatitude = new System.Windows.Forms.TextBox();
             this.label9 = new System.Windows.Forms.Label();
+            this.btnGetADCData = new System.Windows.Forms.Button();
+            this.btnGetGPSData = new System.Windows.Forms.Button();
+            this.btnGET_INSTANTANEOUS_ANGLES = new System.Windows.Forms.Button();
+            this.btnSetSN = new System.Windows.Forms.Button();
+            this.btnGetRx0CN0 = new System.Windows.Forms.Button();
+            this.btnGetRx0Az = new System.Windows.Forms.Button();
+            this.btnGetRx0Elev = new System.Windows.Forms.Button();
+            this.btnGetRx1CN0 = new System.Windows.Forms.Button();
+            this.btnGetRx1Az = new System.Windows.Forms.Button();
+            this.btnGetRx1Elev = new System.Windows.Forms.Button();
             this.SuspendLayout();
             // 
             // btnGetAllData
@@ -632,6 +652,106 @@ namespace SolleNix.UserControls
             this.label9.Text = "Latitude:";
             this.label9.TextAlign = System.Drawing.ContentAlignment.MiddleRight;
             // 
+            // btnGetADCData
+            // 
+            this.btnGetADCData.Location = new System.Drawing.Point(4, 135);
+            this.btnGetADCData.Name = "btnGetADCData";
+            this.btnGetADCData.Size = new System.Drawing.Size(120, 23);
+            this.btnGetADCData.TabIndex = 75;
+            this.btnGetADCData.Text = "Get ADC Data";
+            this.btnGetADCData.UseVisualStyleBackColor = true;
+            this.btnGetADCData.Click += new System.EventHandler(this.btnGetADCData_Click);
+            // 
+            // btnGetGPSData
+            // 
+            this.btnGetGPSData.Location = new System.Drawing.Point(130, 135);
+            this.btnGetGPSData.Name = "btnGetGPSData";
+            this.btnGetGPSData.Size = new System.Drawing.Size(120, 23);
+            this.btnGetGPSData.TabIndex = 76;
+            this.btnGetGPSData.Text = "Get GPS Data";
+            this.btnGetGPSData.UseVisualStyleBackColor = true;
+            this.btnGetGPSData.Click += new System.EventHandler(this.btnGetGPSData_Click);
+            // 
+            // btnGET_INSTANTANEOUS_ANGLES
+            // 
+            this.btnGET_INSTANTANEOUS_ANGLES.Location = new System.Drawing.Point(256, 135);
+            this.btnGET_INSTANTANEOUS_ANGLES.Name = "btnGET_INSTANTANEOUS_ANGLES";
+            this.btnGET_INSTANTANEOUS_ANGLES.Size = new System.Drawing.Size(120, 23);
+            this.btnGET_INSTANTANEOUS_ANGLES.TabIndex = 77;
+            this.btnGET_INSTANTANEOUS_ANGLES.Text = "Get Angles";
+            this.btnGET_INSTANTANEOUS_ANGLES.UseVisualStyleBackColor = true;
+            this.btnGET_INSTANTANEOUS_ANGLES.Click += new System.EventHandler(this.btnGET_INSTANTANEOUS_ANGLES_Click);
+            // 
+            // btnSetSN
+            // 
+            this.btnSetSN.Location = new System.Drawing.Point(477, 135);
+            this.btnSetSN.Name = "btnSetSN";
+            this.btnSetSN.Size = new System.Drawing.Size(120, 23);
+            this.btnSetSN.TabIndex = 78;
+            this.btnSetSN.Text = "Set Serial Number";
+            this.btnSetSN.UseVisualStyleBackColor = true;
+            this.btnSetSN.Click += new System.EventHandler(this.btnSetSN_Click);
+            // 
+            // btnGetRx0CN0
+            // 
+            this.btnGetRx0CN0.Location = new System.Drawing.Point(4, 164);
+            this.btnGetRx0CN0.Name = "btnGetRx0CN0";
+            this.btnGetRx0CN0.Size = new System.Drawing.Size(120, 23);
+            this.btnGetRx0CN0.TabIndex = 79;
+            this.btnGetRx0CN0.Text = "Get Rx0 CN0";
+            this.btnGetRx0CN0.UseVisualStyleBackColor = true;
+            this.btnGetRx0CN0.Click += new System.EventHandler(this.btnGetRx0CN0_Click);
+            // 
+            // btnGetRx0Az
+            // 
+            this.btnGetRx0Az.Location = new System.Drawing.Point(130, 164);
+            this.btnGetRx0Az.Name = "btnGetRx0Az";
+            this.btnGetRx0Az.Size = new System.Drawing.Size(120, 23);
+            this.btnGetRx0Az.TabIndex = 80;
+            this.btnGetRx0Az.Text = "Get Rx0 Azimuth";
+            this.btnGetRx0Az.UseVisualStyleBackColor = true;
+            this.btnGetRx0Az.Click += new System.EventHandler(this.btnGetRx0Az_Click);
+            // 
+            // btnGetRx0Elev
+            // 
+            this.btnGetRx0Elev.Location = new System.Drawing.Point(256, 164);
+            this.btnGetRx0Elev.Name = "btnGetRx0Elev";
+            this.btnGetRx0Elev.Size = new System.Drawing.Size(120, 23);
+            this.btnGetRx0Elev.TabIndex = 81;
+            this.btnGetRx0Elev.Text = "Get Rx0 Elevation";
+            this.btnGetRx0Elev.UseVisualStyleBackColor = true;
+            this.btnGetRx0Elev.Click += new System.EventHandler(this.btnGetRx0Elev_Click);
+            // 
+            // btnGetRx1CN0
+            // 
+            this.btnGetRx1CN0.Location = new System.Drawing.Point(4, 193);
+            this.btnGetRx1CN0.Name = "btnGetRx1CN0";
+            this.btnGetRx1CN0.Size = new System.Drawing.Size(120, 23);
+            this.btnGetRx1CN0.TabIndex = 82;
+            this.btnGetRx1CN0.Text = "Get Rx1 CN0";
+            this.btnGetRx1CN0.UseVisualStyleBackColor = true;
+            this.btnGetRx1CN0.Click += new System.EventHandler(this.btnGetRx1CN0_Click);
+            // 
+            // btnGetRx1Az
+            // 
+            this.btnGetRx1Az.Location = new System.Drawing.Point(130, 193);
+            this.btnGetRx1Az.Name = "btnGetRx1Az";
+            this.btnGetRx1Az.Size = new System.Drawing.Size(120, 23);
+            this.btnGetRx1Az.TabIndex = 83;
+            this.btnGetRx1Az.Text = "Get Rx1 Azimuth";
+            this.btnGetRx1Az.UseVisualStyleBackColor = true;
+            this.btnGetRx1Az.Click += new System.EventHandler(this.btnGetRx1Az_Click);
+            // 
+            // btnGetRx1Elev
+            // 
+            this.btnGetRx1Elev.Location = new System.Drawing.Point(256, 193);
+            this.btnGetRx1Elev.Name = "btnGetRx1Elev";
+            this.btnGetRx1Elev.Size = new System.Drawing.Size(120, 23);
+            this.btnGetRx1Elev.TabIndex = 84;
+            this.btnGetRx1Elev.Text = "Get Rx1 Elevation";
+            this.btnGetRx1Elev.UseVisualStyleBackColor = true;
+            this.btnGetRx1Elev.Click += new System.EventHandler(this.btnGetRx1Elev_Click);
+            // 
             // uSubunitBM
             // 
             this.AutoScaleDimensions = new System.Drawing.SizeF(6F, 13F);
@@ -657,6 +777,16 @@ namespace SolleNix.UserControls
             this.Controls.Add(this.comboMode);
             this.Controls.Add(this.btnGetAllData);
             this.Controls.Add(this.btnSetMode);
+            this.Controls.Add(this.btnGetADCData);
+            this.Controls.Add(this.btnGetGPSData);
+            this.Controls.Add(this.btnGET_INSTANTANEOUS_ANGLES);
+            this.Controls.Add(this.btnSetSN);
+            this.Controls.Add(this.btnGetRx0CN0);
+            this.Controls.Add(this.btnGetRx0Az);
+            this.Controls.Add(this.btnGetRx0Elev);
+            this.Controls.Add(this.btnGetRx1CN0);
+            this.Controls.Add(this.btnGetRx1Az);
+            this.Controls.Add(this.btnGetRx1Elev);
             this.Margin = new System.Windows.Forms.Padding(0);
             this.Name = "uSubunitBM";
             this.Size = new System.Drawing.Size(600, 450);

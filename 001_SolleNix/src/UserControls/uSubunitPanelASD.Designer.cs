@@ -49,6 +49,12 @@ namespace SolleNix.UserControls
             this.label14 = new System.Windows.Forms.Label();
             this.btnClearAlarm = new System.Windows.Forms.Button();
             this.btnGetAlarm = new System.Windows.Forms.Button();
+            this.btnSetAz = new System.Windows.Forms.Button();
+            this.btnAutoAz = new System.Windows.Forms.Button();
+            this.btnSetRoll = new System.Windows.Forms.Button();
+            this.btnAutoRoll = new System.Windows.Forms.Button();
+            this.btnSetTilt = new System.Windows.Forms.Button();
+            this.btnAutoTilt = new System.Windows.Forms.Button();
             this.SuspendLayout();
             // 
             // label3
@@ -150,28 +156,22 @@ namespace SolleNix.UserControls
             // 
             // txtASDTargetTilt
             // 
-            this.txtASDTargetTilt.BackColor = System.Drawing.SystemColors.Control;
             this.txtASDTargetTilt.Location = new System.Drawing.Point(199, 77);
             this.txtASDTargetTilt.Name = "txtASDTargetTilt";
-            this.txtASDTargetTilt.ReadOnly = true;
             this.txtASDTargetTilt.Size = new System.Drawing.Size(65, 20);
             this.txtASDTargetTilt.TabIndex = 12;
             // 
             // txtASDTargetRoll
             // 
-            this.txtASDTargetRoll.BackColor = System.Drawing.SystemColors.Control;
             this.txtASDTargetRoll.Location = new System.Drawing.Point(199, 51);
             this.txtASDTargetRoll.Name = "txtASDTargetRoll";
-            this.txtASDTargetRoll.ReadOnly = true;
             this.txtASDTargetRoll.Size = new System.Drawing.Size(65, 20);
             this.txtASDTargetRoll.TabIndex = 13;
             // 
             // txtASDTargetAz
             // 
-            this.txtASDTargetAz.BackColor = System.Drawing.SystemColors.Control;
             this.txtASDTargetAz.Location = new System.Drawing.Point(199, 25);
             this.txtASDTargetAz.Name = "txtASDTargetAz";
-            this.txtASDTargetAz.ReadOnly = true;
             this.txtASDTargetAz.Size = new System.Drawing.Size(65, 20);
             this.txtASDTargetAz.TabIndex = 14;
             // 
@@ -249,10 +249,76 @@ namespace SolleNix.UserControls
             this.btnGetAlarm.UseVisualStyleBackColor = true;
             this.btnGetAlarm.Click += new System.EventHandler(this.btnGetAlarm_Click);
             // 
+            // btnSetAz
+            // 
+            this.btnSetAz.Location = new System.Drawing.Point(5, 103);
+            this.btnSetAz.Name = "btnSetAz";
+            this.btnSetAz.Size = new System.Drawing.Size(83, 23);
+            this.btnSetAz.TabIndex = 86;
+            this.btnSetAz.Text = "Set Az";
+            this.btnSetAz.UseVisualStyleBackColor = true;
+            this.btnSetAz.Click += new System.EventHandler(this.btnSetAz_Click);
+            // 
+            // btnAutoAz
+            // 
+            this.btnAutoAz.Location = new System.Drawing.Point(91, 103);
+            this.btnAutoAz.Name = "btnAutoAz";
+            this.btnAutoAz.Size = new System.Drawing.Size(83, 23);
+            this.btnAutoAz.TabIndex = 87;
+            this.btnAutoAz.Text = "Auto Az";
+            this.btnAutoAz.UseVisualStyleBackColor = true;
+            this.btnAutoAz.Click += new System.EventHandler(this.btnAutoAz_Click);
+            // 
+            // btnSetRoll
+            // 
+            this.btnSetRoll.Location = new System.Drawing.Point(179, 103);
+            this.btnSetRoll.Name = "btnSetRoll";
+            this.btnSetRoll.Size = new System.Drawing.Size(83, 23);
+            this.btnSetRoll.TabIndex = 88;
+            this.btnSetRoll.Text = "Set Roll";
+            this.btnSetRoll.UseVisualStyleBackColor = true;
+            this.btnSetRoll.Click += new System.EventHandler(this.btnSetRoll_Click);
+            // 
+            // btnAutoRoll
+            // 
+            this.btnAutoRoll.Location = new System.Drawing.Point(267, 103);
+            this.btnAutoRoll.Name = "btnAutoRoll";
+            this.btnAutoRoll.Size = new System.Drawing.Size(83, 23);
+            this.btnAutoRoll.TabIndex = 89;
+            this.btnAutoRoll.Text = "Auto Roll";
+            this.btnAutoRoll.UseVisualStyleBackColor = true;
+            this.btnAutoRoll.Click += new System.EventHandler(this.btnAutoRoll_Click);
+            // 
+            // btnSetTilt
+            // 
+            this.btnSetTilt.Location = new System.Drawing.Point(5, 130);
+            this.btnSetTilt.Name = "btnSetTilt";
+            this.btnSetTilt.Size = new System.Drawing.Size(83, 23);
+            this.btnSetTilt.TabIndex = 90;
+            this.btnSetTilt.Text = "Set Tilt";
+            this.btnSetTilt.UseVisualStyleBackColor = true;
+            this.btnSetTilt.Click += new System.EventHandler(this.btnSetTilt_Click);
+            // 
+            // btnAutoTilt
+            // 
+            this.btnAutoTilt.Location = new System.Drawing.Point(91, 130);
+            this.btnAutoTilt.Name = "btnAutoTilt";
+            this.btnAutoTilt.Size = new System.Drawing.Size(83, 23);
+            this.btnAutoTilt.TabIndex = 91;
+            this.btnAutoTilt.Text = "Auto Tilt";
+            this.btnAutoTilt.UseVisualStyleBackColor = true;
+            this.btnAutoTilt.Click += new System.EventHandler(this.btnAutoTilt_Click);
+            // 
             // uSubunitPanelASD
             // 
             this.AutoScaleDimensions = new System.Drawing.SizeF(6F, 13F);
             this.AutoScaleMode = System.Windows.Forms.AutoScaleMode.Font;
+            this.Controls.Add(this.btnAutoTilt);
+            this.Controls.Add(this.btnSetTilt);
+            this.Controls.Add(this.btnAutoRoll);
+            this.Controls.Add(this.btnSetRoll);
+            this.Controls.Add(this.btnAutoAz);
+            this.Controls.Add(this.btnSetAz);
             this.Controls.Add(this.btnClearAlarm);
             this.Controls.Add(this.btnGetAlarm);
             this.Controls.Add(this.label2);
@@ -305,5 +371,11 @@ namespace SolleNix.UserControls
         private System.Windows.Forms.TextBox txtAzPrecision;
         private System.Windows.Forms.Button btnClearAlarm;
         private System.Windows.Forms.Button btnGetAlarm;
+        private System.Windows.Forms.Button btnSetAz;
+        private System.Windows.Forms.Button btnAutoAz;
+        private System.Windows.Forms.Button btnSetRoll;
+        private System.Windows.Forms.Button btnAutoRoll;
+        private System.Windows.Forms.Button btnSetTilt;
+        private System.Windows.Forms.Button btnAutoTilt;
     }
 }

@@ -5,9 +5,6 @@ using System.Text;
 using System.Collections.Generic;
 
 using SolleNix.Scripts;
-using SolleNix.Utilities;
-using GARMENIX_Message;
-using JALROREL.AISG;
 
 namespace SolleNix.UserControls
 {

@@ -4,7 +4,7 @@ using System.IO;
 using System.Text;
 using System.Windows.Forms;
 
-using SolleNix.AISG.Fields;
+using static SolleNix.AISG.Fields;
 using SolleNix.Scripts;
 
 namespace SolleNix.UserControls

@@ -2,10 +2,9 @@ using System;
 using System.Linq.Expressions;
 using System.Windows.Forms;
 using SolleNix.AISG;
-using SolleNix.AISG.Fields;
-using static SolleNix.AISG.HDLC;
+using static SolleNix.AISG.Fields;
+using static SolleNix.Protocol.HDLCBuf;
 using SolleNix.Scripts;
-using SolleNix.UnitProduct;
 
 namespace SolleNix.UserControls
 {

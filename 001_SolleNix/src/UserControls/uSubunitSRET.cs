@@ -1,4 +1,4 @@
-using SolleNix.AISG.Fields;
+using static SolleNix.AISG.Fields;
 using SolleNix.Scripts;
 
 using System;

@@ -1,11 +1,12 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using CSLog;
-using Swap_Configuration.AISG;
-using Swap_Configuration.AISG.Fields;
-using static Swap_Configuration.AISG.AISGComm;
-using static CSLog.Output.LogTest;
+using SolleNix;
+using SolleNix.AISG;
+using AISG = SolleNix.AISG;
+using static SolleNix.AISG.Fields;
+using static SolleNix.AISG.AISGComm;
+using static SolleNix.CSLog.Output.LogTest;
 
 namespace Swap_Configuration.TestTilt
 {
@@ -407,7 +408,7 @@ namespace Swap_Configuration.TestTilt
 
             CSLog.Output.WriteLine("Performing AISG 1.1 bus revert... please wait");
             // Perform Global Revert
-            Swap_Configuration.AISG.AISGComm.aisg11Revert_task();
+            SolleNix.AISG.AISGComm.aisg11Revert_task();
             CSLog.Output.WriteLine("AISG 1.1 bus revert completed!");
 
             // return test result
@@ -950,7 +951,7 @@ namespace Swap_Configuration.TestTilt
         /// busy, it re-sends the stored frame as an RR poll. It updates Busy, AckNo and
         /// Disconnected from the reply, and the caller relies on those values.
         /// </summary>
-        private static Global.TestResult antennaSetTiltStartScript(Swap_Configuration.AISG.Device device, ref Subunit subunitundertest)
+        private static Global.TestResult antennaSetTiltStartScript(SolleNix.AISG.Device device, ref Subunit subunitundertest)
         {
             Global.TestResult result = new Global.TestResult(Global.TestResult.enumTestStatus.Pass);
 
@@ -1112,7 +1113,7 @@ namespace Swap_Configuration.TestTilt
             return result;
         }
 
-        private static Global.TestResult antennaSetTiltCompleteScript(Swap_Configuration.AISG.Device device, ref Subunit subunitundertest)
+        private static Global.TestResult antennaSetTiltCompleteScript(SolleNix.AISG.Device device, ref Subunit subunitundertest)
         {
             Global.TestResult result = new Global.TestResult(Global.TestResult.enumTestStatus.Pass);
 

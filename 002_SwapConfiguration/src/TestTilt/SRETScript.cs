@@ -1,9 +1,10 @@
 using System;
 using System.Collections.Generic;
-using Swap_Configuration.AISG;
-using GalleVex;
-using LogTest = GalleVex.Output.LogTest;
-using Global;
+using SolleNix.AISG;
+using Utils = SolleNix.Utils;
+using static SolleNix.CSLog;
+using LogTest = SolleNix.CSLog.Output.LogTest;
+using static Swap_Configuration.Global;
 
 namespace Swap_Configuration.TestTilt
 {

@@ -2,8 +2,11 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using System.Text;
-using CSLog;
-using Swap_Configuration.AISG;
+using SolleNix;
+using static SolleNix.CSLog;
+using SolleNix.AISG;
+using AISG = SolleNix.AISG;
+using AntDriveConfig = SolleNix.AISG.AntennaDriveConfig;
 using System.IO;
 
 namespace Swap_Configuration.TestTilt
@@ -1254,7 +1257,7 @@ namespace Swap_Configuration.TestTilt
                     // The caller's telemetry copy depends only on the status returned here.
                     if (elapsedTime > timeout)
                     {
-                        r = Output.LogTest.Error("Response Timeout");
+                        r = new Global.TestResult(Output.LogTest.Error("Response Timeout"));
                     }
 
                     if (r.status == Global.TestResult.enumTestStatus.Fail)
@@ -1911,7 +1914,7 @@ namespace Swap_Configuration.TestTilt
                                                         {
                                                             //Boost mode
                                                             byteArr = new byte[] { AISGComm.msg_in.payload[++paramLength], AISGComm.msg_in.payload[++paramLength] };
-                                                            dut.Information.Device_Header.Boost_Temperature = ((Single)ConvertBytesToInt(byteArr)) / 10.0f;
+                                                            dut.Information.Device_Header.Boost_Temperature = (decimal)(((Single)ConvertBytesToInt(byteArr)) / 10.0f);
                                                             deviceMsgIn += "Boost Temperature: " + dut.Information.Device_Header.Boost_Temperature.ToString() + "; \r\n";
 
                                                             dut.Information.Device_Header.Drive_Moto_Boost_Power_Level = (AISGComm.msg_in.payload[++paramLength] | (AISGComm.msg_in.payload[++paramLength] << 8));
@@ -2454,7 +2457,7 @@ namespace Swap_Configuration.TestTilt
 
                     if (elapsedTime > timeout)
                     {
-                        r = Output.LogTest.Error("Response Timeout");
+                        r = new Global.TestResult(Output.LogTest.Error("Response Timeout"));
                     }
 
                     if (r.status == Global.TestResult.enumTestStatus.Fail)
@@ -2550,7 +2553,7 @@ namespace Swap_Configuration.TestTilt
 
                     if (elapsedTime > timeout)
                     {
-                        r = Output.LogTest.Error("Response Timeout");
+                        r = new Global.TestResult(Output.LogTest.Error("Response Timeout"));
                     }
 
                     if (r.status == Global.TestResult.enumTestStatus.Fail || !string.IsNullOrEmpty(r.results))
@@ -2877,7 +2880,7 @@ namespace Swap_Configuration.TestTilt
                                                                 deviceMsgIn += Fields.ConvertFieldNoToString(subunitundertest.TargetFieldNo) + ": " + subunitundertest.Information.AntennaBearing.ToString() + "\r\n";
                                                                 break;
 
-                                                            case Fields.enumFieldNo.enumAntennaFreqBands3:
+                                                            case Fields.enumFieldNo.enumAntennaFreqBands0x03:
                                                                 subunitundertest.Information.AntennaFreqBands3 = field.ConvertRawValueToInt().ToString();
                                                                 deviceMsgIn += Fields.ConvertFieldNoToString(subunitundertest.TargetFieldNo) + ": " + subunitundertest.Information.AntennaFreqBands3 + "\r\n";
                                                                 break;
@@ -4730,12 +4733,12 @@ namespace Swap_Configuration.TestTilt
             switch (encStati.Status)
             {
                 case 0: return new Global.TestResult(Global.TestResult.enumTestStatus.Pass);
-                case 0x1388: return Output.LogTest.Error("Unexpected Value to Encoder");
-                case 0x1389: return Output.LogTest.Error("Encoder not talking on bus");
-                case 0x138A: return Output.LogTest.Error("Encoder is not calibrated");
-                case 0x1392: return Output.LogTest.Error("Encoder magnet too far");
-                case 0x1393: return Output.LogTest.Error("Encoder magnet too close");
-                default: return Output.LogTest.Error("Econder unknown error");
+                case 0x1388: return new Global.TestResult(Output.LogTest.Error("Unexpected Value to Encoder"));
+                case 0x1389: return new Global.TestResult(Output.LogTest.Error("Encoder not talking on bus"));
+                case 0x138A: return new Global.TestResult(Output.LogTest.Error("Encoder is not calibrated"));
+                case 0x1392: return new Global.TestResult(Output.LogTest.Error("Encoder magnet too far"));
+                case 0x1393: return new Global.TestResult(Output.LogTest.Error("Encoder magnet too close"));
+                default: return new Global.TestResult(Output.LogTest.Error("Econder unknown error"));
             }
         }
         #endregion

@@ -1,0 +1,107 @@
+using System;
+using System.Collections.Generic;
+
+namespace Swap_Configuration
+{
+    /// <summary>
+    /// What the tilt test knows about one subunit (motor). Tilts are in tenths of a degree.
+    /// </summary>
+    [Serializable]
+    public class SubunitInfo
+    {
+        /// <summary>
+        /// DeviceID (single RET) or DeviceID.SubunitNr (multi RET).
+        /// </summary>
+        public string SubunitID { get; set; } = string.Empty;
+        public string SubunitNr { get; set; } = string.Empty;
+        public string SubAddress { get; set; } = string.Empty;
+        public string TiltID { get; set; } = string.Empty;
+        public int MotoNum { get; set; } = 0;
+        public bool Calibrated { get; set; } = false;
+
+        public uint CurrentTilt { get; set; } = 0;
+        public uint ActualTilt { get; set; } = 0;
+        public uint StoredTilt { get; set; } = 0;
+        public uint MinTilt { get; set; } = 0;
+        public uint MaxTilt { get; set; } = 0;
+        public int MechTilt { get; set; } = 0;
+
+        public uint ActualCounts { get; set; } = 0;
+        public uint CurrentSensorPosition { get; set; } = 0;
+        public uint MaxRetractedSensorPosition { get; set; } = 0;
+        public uint MaxExtendedSensorPosition { get; set; } = 0;
+        public uint OverallSensorRange { get; set; } = 0;
+        public uint ThreeGPPReleaseID { get; set; } = 0;
+
+        public int MotorJamRetriesBefore { get; set; } = 0;
+        public int MotorJamRetriesAfter { get; set; } = 0;
+        /// <summary>
+        /// Degrees Celsius.
+        /// </summary>
+        public float Temperature { get; set; } = 0;
+
+        public string AntennaModel { get; set; } = string.Empty;
+        public string AntennaSerial { get; set; } = string.Empty;
+        public string AntennaBeamWidth { get; set; } = string.Empty;
+        public int AntennaBearing { get; set; } = 0;
+        public string AntennaFreqBands3 { get; set; } = string.Empty;
+        public string BaseStationID { get; set; } = string.Empty;
+        public string SectorID { get; set; } = string.Empty;
+        public string InstallDate { get; set; } = string.Empty;
+
+        public SubunitAntennaData AntennaData { get; set; } = new SubunitAntennaData();
+        public List<SubunitAntennaTableMember> AntennaTable { get; set; } = new List<SubunitAntennaTableMember>();
+        public List<SubunitCalibrationTableMember> CalibrationTable { get; set; } = new List<SubunitCalibrationTableMember>();
+    }
+
+    /// <summary>
+    /// Antenna data of one subunit as the vendor antenna data command reports it.
+    /// </summary>
+    [Serializable]
+    public class SubunitAntennaData
+    {
+        public int MotoNum { get; set; } = 0;
+        public int Connector_Num { get; set; } = 0;
+        public int Sensor_Length { get; set; } = 0;
+        public int Data_Pairs_Num { get; set; } = 0;
+        public int Overshoot_Direction { get; set; } = 0;
+        public int Overshoot_Amount { get; set; } = 0;
+        public int Min_Tilt { get; set; } = 0;
+        public int Max_Tilt { get; set; } = 0;
+        public int Operation_Band1 { get; set; } = 0;
+        public int Operation_Band2 { get; set; } = 0;
+        public int Operation_Band3 { get; set; } = 0;
+        public int Beamwidth_Value1 { get; set; } = 0;
+        public int Beamwidth_Value2 { get; set; } = 0;
+        public int Beamwidth_Value3 { get; set; } = 0;
+        public int Beamwidth_Value4 { get; set; } = 0;
+        public int Gain_Value1 { get; set; } = 0;
+        public int Gain_Value2 { get; set; } = 0;
+        public int Gain_Value3 { get; set; } = 0;
+        public int Gain_Value4 { get; set; } = 0;
+        public string Array_ID { get; set; } = string.Empty;
+        public string Drive_Rod_ID { get; set; } = string.Empty;
+    }
+
+    /// <summary>
+    /// One row of a subunit's antenna (tilt to sensor position) table.
+    /// </summary>
+    [Serializable]
+    public class SubunitAntennaTableMember
+    {
+        public int MotoNum { get; set; } = 0;
+        public List<int> Tilt { get; set; } = new List<int>();
+        public List<int> Sensor_Position { get; set; } = new List<int>();
+    }
+
+    /// <summary>
+    /// One row of a subunit's calibration (sensor position to tilt) table.
+    /// </summary>
+    [Serializable]
+    public class SubunitCalibrationTableMember
+    {
+        public int MotoNum { get; set; } = 0;
+        public List<int> Tilt { get; set; } = new List<int>();
+        public List<int> Sensor_Position { get; set; } = new List<int>();
+    }
+}
