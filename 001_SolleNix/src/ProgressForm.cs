@@ -69,6 +69,9 @@ namespace SolleNix
 
         private void ProgressForm_Load(object sender, EventArgs e)
         {
+            // Same rule CSLog.Progress.Show uses for the height: without an enabled button the
+            // button row is dropped and the details box takes its place.
+            pnlButtons.Visible = button1.Enabled || button2.Enabled;
             isClosed = false;
         }
 

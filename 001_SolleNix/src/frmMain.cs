@@ -103,7 +103,7 @@ namespace SolleNix
                 RunBusCommand((string)((ToolStripItem)sender).Tag, SelectedDut);
         }
 
-        private void mnuReconnect_Click(object sender, EventArgs e)
+        internal void mnuReconnect_Click(object sender, EventArgs e)
         {
             if (SelectedDut == null)
             {
