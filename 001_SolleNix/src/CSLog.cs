@@ -334,7 +334,6 @@ namespace SolleNix
                 while (!done)
                 {
                     Thread.Sleep(10);
-                    Application.DoEvents();
                 }
 
                 // This runs on its own thread, so the form is closed through BeginInvoke on the

@@ -173,6 +173,7 @@ namespace SolleNix
             this.ResumeLayout(false);
             this.PerformLayout();
             this.splitMain.SplitterDistance = 480;
+            this.splitLog.SplitterDistance = 500;
         }
 
         private System.Windows.Forms.MenuStrip menuStrip1;
