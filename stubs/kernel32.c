@@ -1,9 +1,9 @@
 /*
  * Stand-in for the Windows kernel32 INI call that Mono lacks: GetPrivateProfileString, the only
  * one the program calls, with the Windows semantics (section and key matched ignoring case,
- * value trimmed, the default when the file, section or key is missing, the result copied into
- * the caller's buffer and cut to size - 1 characters). Built as libkernel32.so; Mono finds it
- * for [DllImport("kernel32")] through LD_LIBRARY_PATH.
+ * value trimmed and stripped of enclosing quotes, the default when the file, section or key is
+ * missing, the result copied into the caller's buffer and cut to size - 1 characters). Built as
+ * libkernel32.so; Mono finds it for [DllImport("kernel32")] through LD_LIBRARY_PATH.
  */
 #include <ctype.h>
 #include <stdio.h>
@@ -18,6 +18,16 @@ static char *trim(char *s)
     end = s + strlen(s);
     while (end > s && isspace((unsigned char)end[-1]))
         *--end = '\0';
+    return s;
+}
+
+static char *unquote(char *s)
+{
+    size_t n = strlen(s);
+    if (n >= 2 && (*s == '"' || *s == '\'') && s[n - 1] == *s) {
+        s[n - 1] = '\0';
+        s++;
+    }
     return s;
 }
 
@@ -52,7 +62,7 @@ int GetPrivateProfileString(const char *section, const char *key, const char *de
                 *eq = '\0';
                 if (strcasecmp(trim(s), key) == 0) {
                     fclose(f);
-                    return copy_out(trim(eq + 1), buffer, size);
+                    return copy_out(unquote(trim(eq + 1)), buffer, size);
                 }
             }
         }

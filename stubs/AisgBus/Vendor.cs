@@ -81,8 +81,9 @@ namespace AisgBus
             value.Length > 0 && value[0] == value.Length - 1 ? value : Bytes.Concat(new[] { (byte)value.Length }, value);
 
         /// <summary>
-        /// The data of a Get: what the matching Set stored (padded with the default's tail when shorter),
-        /// else a default of the length the decoder reads. Null for commands without data.
+        /// The data of a Get: what the matching Set stored (padded with the default's tail when shorter,
+        /// except the table of 0xA4 and the records of 0xAA, whose length is their count), else a
+        /// default of the length the decoder reads. Null for commands without data.
         /// </summary>
         static byte[] Get(SimDevice d, byte cmd, int motor)
         {
@@ -101,7 +102,7 @@ namespace AisgBus
                     })));
             }
             if (stored == null) return fallback;
-            if (fallback != null && stored.Length < fallback.Length)
+            if (fallback != null && stored.Length < fallback.Length && cmd != 0xA4 && cmd != 0xAA)
                 return stored.Concat(fallback.Skip(stored.Length)).ToArray();
             return stored;
         }

@@ -351,7 +351,7 @@ namespace SolleNix.Scripts
         public static TestResult GetAisgIdValues(List<object> args)
         {
             RetVendorScriptArgs a = (RetVendorScriptArgs)args[0];
-            // The 0xBF decoder turns the whole received payload into UTF-8 text.
+            // The 0xBF decoder turns the data after the return code into UTF-8 text.
             return SendVendorCommand(a, 0xBF);
         }
 
@@ -1542,9 +1542,8 @@ namespace SolleNix.Scripts
                                                     {
                                                         try
                                                         {
-                                                            // The whole payload is decoded as UTF-8, starting
-                                                            // from byte 0.
-                                                            result.results = "AISG Vendor Code: " + Encoding.UTF8.GetString(SolleNix.AISG.AISGComm.msg_in.payload) + " \r\n";
+                                                            // The data after the return code is decoded as UTF-8.
+                                                            result.results = "AISG Vendor Code: " + Encoding.UTF8.GetString(SolleNix.AISG.AISGComm.msg_in.payload, index + 1, SolleNix.AISG.AISGComm.msg_in.payload.Length - index - 1) + " \r\n";
                                                         }
                                                         catch (Exception exc)
                                                         {

@@ -16,15 +16,34 @@ namespace SolleNix.Tools
         private void InitializeComponent()
         {
             this.toolStrip1 = new System.Windows.Forms.ToolStrip();
+            this.tsbVendorCommands = new System.Windows.Forms.ToolStripButton();
+            this.tsbConfigRET = new System.Windows.Forms.ToolStripButton();
             this.tabSubunit = new System.Windows.Forms.TabControl();
             this.SuspendLayout();
             // 
             // toolStrip1
             // 
+            this.toolStrip1.Items.AddRange(new System.Windows.Forms.ToolStripItem[] {
+            this.tsbVendorCommands,
+            this.tsbConfigRET});
             this.toolStrip1.Location = new System.Drawing.Point(0, 0);
             this.toolStrip1.Name = "toolStrip1";
             this.toolStrip1.Size = new System.Drawing.Size(620, 25);
             this.toolStrip1.TabIndex = 0;
+            // 
+            // tsbVendorCommands
+            // 
+            this.tsbVendorCommands.DisplayStyle = System.Windows.Forms.ToolStripItemDisplayStyle.Text;
+            this.tsbVendorCommands.Name = "tsbVendorCommands";
+            this.tsbVendorCommands.Text = "Vendor Commands";
+            this.tsbVendorCommands.Click += new System.EventHandler(this.tsbVendorCommands_Click);
+            // 
+            // tsbConfigRET
+            // 
+            this.tsbConfigRET.DisplayStyle = System.Windows.Forms.ToolStripItemDisplayStyle.Text;
+            this.tsbConfigRET.Name = "tsbConfigRET";
+            this.tsbConfigRET.Text = "Configure RET...";
+            this.tsbConfigRET.Click += new System.EventHandler(this.tsbConfigRET_Click);
             // 
             // tabSubunit
             // 
@@ -52,6 +71,8 @@ namespace SolleNix.Tools
         }
 
         private System.Windows.Forms.ToolStrip toolStrip1;
+        private System.Windows.Forms.ToolStripButton tsbVendorCommands;
+        private System.Windows.Forms.ToolStripButton tsbConfigRET;
         private System.Windows.Forms.TabControl tabSubunit;
     }
 }

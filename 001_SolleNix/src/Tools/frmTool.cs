@@ -17,6 +17,8 @@ namespace SolleNix.Tools
         {
             InitializeComponent();
             _dut = dut;
+            // The vendor command and NGCR configuration starts are for COMMRET-family RETs only.
+            tsbVendorCommands.Visible = tsbConfigRET.Visible = Global.IsCOMMRET(_dut.Information.ProductType);
         }
 
         private void frmTool_Load(object sender, EventArgs e)
@@ -63,6 +65,37 @@ namespace SolleNix.Tools
                     return new uSubunitGLS(_dut, subunitNr);
                 default:
                     return null;
+            }
+        }
+
+        private void tsbVendorCommands_Click(object sender, EventArgs e)
+        {
+            new frmRetVendorCommand(_dut).Show(this);
+        }
+
+        /// <summary>
+        /// On OK the form has parsed the NGCR file; what it parsed is written to the RET with the
+        /// Set vendor commands and the outcome shown in a message box.
+        /// </summary>
+        private void tsbConfigRET_Click(object sender, EventArgs e)
+        {
+            frmConfigRET frmConfig = new frmConfigRET(_dut);
+            if (frmConfig.ShowDialog(this) != DialogResult.OK)
+                return;
+            try
+            {
+                this.Enabled = false;
+                TestResult result = RetConfiguration.Write(_dut, frmConfig.antennaHeader, frmConfig.antBands, frmConfig.antennaConfigData);
+                Utils.ValidateResult(result);
+                MessageBox.Show(result.results, "Configure RET");
+            }
+            catch (Exception ex)
+            {
+                MessageBox.Show(ex.Message, "Error", MessageBoxButtons.OK, MessageBoxIcon.Error);
+            }
+            finally
+            {
+                this.Enabled = true;
             }
         }
     }
