@@ -24,7 +24,8 @@ namespace AisgBus
         public const byte TmaMinGain = 16, TmaMaxGain = 48, TmaGainRes = 1;     // 4..12 dB in 0.25 dB steps
 
         public byte Type;
-        public readonly string Uid, ProdNr, Serial, HwVer = "HW1.0", SwVer = "SW2.3.1";
+        public readonly string Uid, ProdNr, HwVer = "HW1.0", SwVer = "SW2.3.1";
+        public string Serial;                                  // GetInfo serial; a BEAM_MASTER sets it (0xE5)
         public readonly byte Release = 19;
         public readonly List<Sub> Subs = new List<Sub>();
         public readonly Dictionary<int, byte> UserData = new Dictionary<int, byte>();

@@ -167,7 +167,7 @@ namespace AisgBus
             switch (cmd)
             {
                 case 0x43: case 0x44: return new byte[0];                               // manufacturing mode on/off
-                case 0xE5: d.VendorData["BFB1"] = param; return new byte[0];          // AISG serial number
+                case 0xE5: d.VendorData["BFB1"] = param; d.Serial = System.Text.Encoding.ASCII.GetString(param); return new byte[0]; // AISG serial number, also in GetInfo
                 case 0xE6: d.Type = SRET; return new byte[0];                          // set to RET, ASD, ASD+GLS, RAE:
                 case 0xEB: case 0xEC: d.Type = ASD; return new byte[0];                // the next scan sees the new type
                 case 0xED: d.Type = RAE; return new byte[0];

@@ -326,9 +326,20 @@ namespace SolleNix.UserControls
 
         private void btnGetAllData_Click(object sender, EventArgs e)
         {
-            // The three readings are requested in this fixed order.
-            string[] commands = new string[] { "GET_GPS_ADC_DATA", "GET_GPS_DATA", "GET_INSTANTANEOUS_ANGLES" };
-            Run(commands);
+            // ReadBmInfo sends every read in its fixed order and returns the error text, empty
+            // when all of them passed.
+            try
+            {
+                SetControlEnabled(false);
+                string errMsg = new ReadBmInfo(_dut, _subunit).ReadBmInformation();
+                if (!string.IsNullOrEmpty(errMsg))
+                    MessageBox.Show(errMsg, "Error", MessageBoxButtons.OK, MessageBoxIcon.Error);
+            }
+            finally
+            {
+                this.DisplayText();
+                SetControlEnabled(true);
+            }
         }
 
         private void btnGetRx0CN0_Click(object sender, EventArgs e)

@@ -321,7 +321,7 @@ namespace SolleNix.UserControls
             enumTMAMode _mode = ConvertToTmaMode(mode);
             // The mode is sent as a single byte holding the enum's numeric value.
             _dut.DeliveryParam = new byte[] { (byte)_mode };
-            Run(new string[] { nameof(TMAScript.TMA_SET_GAIN), nameof(TMAScript.TMA_GET_GAIN) });
+            Run(new string[] { nameof(TMAScript.TMA_SET_MODE), nameof(TMAScript.TMA_GET_MODE) });
         }
         /// <summary>
         /// Matches enum names case-insensitively, the same names loadTmaMode puts in the list. Any
@@ -343,7 +343,9 @@ namespace SolleNix.UserControls
         private void btnSetGain_Click(object sender, EventArgs e)
         {
             // Reads supported functions and mode first, so the checks below use values fresh from
-            // the device rather than what was last displayed.
+            // the device rather than what was last displayed. That refresh rewrites txtGain, so the
+            // typed gain is taken before it.
+            string gain = txtGain.Text;
             Run(new string[] { nameof(TMAScript.TMA_GET_SUPPORTED_FUNCTIONS), nameof(TMAScript.TMA_GET_MODE) });
             if (_subunit.Information.tmaInfo.Mode == enumTMAMode.enumBypass)
             {
@@ -364,7 +366,7 @@ namespace SolleNix.UserControls
                 return;
             }
 
-            double newGain = Convert.ToDouble(Convert.ToDouble(txtGain.Text) * 4);
+            double newGain = Convert.ToDouble(Convert.ToDouble(gain) * 4);
             _dut.DeliveryParam = new byte[] { (byte)(newGain) };
             Run(new string[] { nameof(TMAScript.TMA_SET_GAIN), nameof(TMAScript.TMA_GET_GAIN) });
         }
