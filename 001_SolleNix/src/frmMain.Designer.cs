@@ -33,6 +33,7 @@ namespace SolleNix
             this.mnuAISGTrace = new System.Windows.Forms.ToolStripMenuItem();
             this.mnuReconnectIfNotResponding = new System.Windows.Forms.ToolStripMenuItem();
             this.mnuSettings = new System.Windows.Forms.ToolStripMenuItem();
+            this.mnuTiltTest = new System.Windows.Forms.ToolStripMenuItem();
             this.pnlPort = new System.Windows.Forms.Panel();
             this.lblPort = new System.Windows.Forms.Label();
             this.cboPort = new System.Windows.Forms.ComboBox();
@@ -113,6 +114,10 @@ namespace SolleNix
             this.mnuSettings.Text = "Show settings";
             this.mnuSettings.Click += new System.EventHandler(this.mnuSettings_Click);
             this.mnuOptions.DropDownItems.Add(this.mnuSettings);
+            this.mnuTiltTest.Name = "mnuTiltTest";
+            this.mnuTiltTest.Text = "Tilt life test";
+            this.mnuTiltTest.Click += new System.EventHandler(this.mnuTiltTest_Click);
+            this.mnuTools.DropDownItems.Add(this.mnuTiltTest);
             this.mnuAISGTrace.CheckOnClick = true;
             this.mnuReconnectIfNotResponding.CheckOnClick = true;
             // 
@@ -194,6 +199,7 @@ namespace SolleNix
         private System.Windows.Forms.ToolStripMenuItem mnuAISGTrace;
         private System.Windows.Forms.ToolStripMenuItem mnuReconnectIfNotResponding;
         private System.Windows.Forms.ToolStripMenuItem mnuSettings;
+        private System.Windows.Forms.ToolStripMenuItem mnuTiltTest;
         private System.Windows.Forms.Panel pnlPort;
         private System.Windows.Forms.Label lblPort;
         private System.Windows.Forms.ComboBox cboPort;

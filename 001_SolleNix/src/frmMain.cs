@@ -130,6 +130,11 @@ namespace SolleNix
             CSLog.Output.WriteLine(CS.GetSettings());
         }
 
+        private void mnuTiltTest_Click(object sender, EventArgs e)
+        {
+            new Swap_Configuration.frmTiltTest().ShowDialog(this);
+        }
+
         private void frmMain_FormClosing(object sender, FormClosingEventArgs e)
         {
             AISGPoller.getSharedInstance().stop();

@@ -1086,6 +1086,9 @@ namespace Swap_Configuration
             else
             {
                 ActivatedSubunitID = AllSubunitIDList[0];
+                // A new plan has no activated subunit yet: the head of the queue starts.
+                if (!RETSystemList.Any(s => s.DUTs.Any(d => d.Subunits.Any(u => u.Activated))))
+                    ActiveOneSubunit();
                 DUT dut = ActivatedDUT;
                 switch (dut.ProcessingStatus)
                 {

@@ -160,15 +160,13 @@ namespace AisgBus
 
         /// <summary>
         /// Scan rule: the unique ID and the pattern are compared right-aligned, byte by byte, under the
-        /// mask (missing leading octets count as 0x00). An empty or all-zero mask matches every device
-        /// that has no address yet. PI1 without a mask compares the whole pattern.
+        /// mask (missing leading octets count as 0x00), so an empty or all-zero mask matches every device,
+        /// with or without an address. PI1 without a mask compares the whole pattern.
         /// </summary>
         public static bool ScanMatches(SimDevice d, byte[] pattern, byte[] mask)
         {
             if (mask == null)
                 mask = pattern.Select(b => (byte)0xFF).ToArray();
-            if (mask.All(b => b == 0))
-                return d.Address == 0;
             byte[] id = Bytes.Text(d.Uid);
             for (int i = 1; i <= mask.Length; i++)
             {

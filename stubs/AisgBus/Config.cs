@@ -100,8 +100,8 @@ namespace AisgBus
                 case 19: return new byte[] { 0x01 };                             // TMA subunit type
                 case 20: return Bytes.Concat(Bytes.U16(17100), Bytes.U16(17850)); // RX band 0.1 MHz
                 case 21: return Bytes.Concat(Bytes.U16(18050), Bytes.U16(18800)); // TX band 0.1 MHz
-                case 22: return new byte[] { SimDevice.TmaMaxGain };
-                case 23: return new byte[] { SimDevice.TmaMinGain };
+                case 22: return new byte[] { d.Subs[sub - 1].MaxGain };
+                case 23: return new byte[] { d.Subs[sub - 1].MinGain };
                 case 24: return new byte[] { SimDevice.TmaGainRes };
                 case 33: return Bytes.Text("240115", 6);                         // install date
                 case 34: return Bytes.Text("INST1", 5);

@@ -24,7 +24,7 @@ usage: mono AisgBus.exe --port PATH [options]
   --busy N          long procedures (0x0A 0x31 0x33 0x80 0x81) answer N RR polls before the reply
   --verbose         log received and sent frames on stderr
   --list            print the devices and exit
-stdin, one command a line: silence UID | wake UID | alarm UID SUBUNIT CODE | list | quit";
+stdin, one command a line: silence UID | wake UID | alarm UID SUBUNIT CODE | gain UID SUBUNIT MIN MAX | list | quit";
 
         static readonly object Sync = new object();
         static bool verbose;
@@ -212,6 +212,18 @@ stdin, one command a line: silence UID | wake UID | alarm UID SUBUNIT CODE | lis
                                 break;
                             }
                             d.Subs[sub - 1].Alarms.Add(Convert.ToByte(word[3], word[3].StartsWith("0x") ? 16 : 10));
+                            Console.WriteLine("OK");
+                            break;
+                        case "gain":   // TMA gain limits in 0.25 dB steps; MIN = MAX makes it a fixed-gain TMA
+                            byte min, max;
+                            if (d == null || word.Length < 5 || !int.TryParse(word[2], out sub) || sub < 1 || sub > d.Subs.Count
+                                || !byte.TryParse(word[3], out min) || !byte.TryParse(word[4], out max))
+                            {
+                                Console.WriteLine("ERROR usage: gain UID SUBUNIT MIN MAX");
+                                break;
+                            }
+                            d.Subs[sub - 1].MinGain = min;
+                            d.Subs[sub - 1].MaxGain = max;
                             Console.WriteLine("OK");
                             break;
                         default:

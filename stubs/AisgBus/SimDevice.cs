@@ -13,6 +13,7 @@ namespace AisgBus
         public int Tilt;                                   // RET tilt, 0.1 degree
         public List<byte> Alarms = new List<byte>();
         public byte Gain = 40, Mode;                       // TMA gain in 0.25 dB, mode 0 amplifier / 1 bypass
+        public byte MinGain = SimDevice.TmaMinGain, MaxGain = SimDevice.TmaMaxGain; // equal limits: a fixed-gain TMA
         public Dictionary<byte, byte[]> Fields = new Dictionary<byte, byte[]>(); // device data by field number
         public int MechTilt = 25, MechRoll = -3, MechAzimuth = 1200;             // ASD readings, 0.1 degree
         public int TargetTilt = 25, TargetRoll = -3, TargetAzimuth = 1200;
@@ -141,10 +142,10 @@ namespace AisgBus
                 case 0x71: return WithSub(p, s => OkWith(new[] { s.Mode }));
                 case 0x72:
                     return WithSub(p, s => Param(p, 1, 1, () =>
-                        p[1] < TmaMinGain || p[1] > TmaMaxGain ? Err(OutOfRange) : Store(() => s.Gain = p[1])));
+                        p[1] < s.MinGain || p[1] > s.MaxGain ? Err(OutOfRange) : Store(() => s.Gain = p[1])));
                 case 0x73: return WithSub(p, s => OkWith(new[] { s.Gain }));
                 case 0x76: return WithSub(p, s => Ok);                   // create test
-                case 0x7A: return WithSub(p, s => OkWith(new byte[] { 0x03, TmaMinGain, TmaMaxGain, TmaGainRes }));
+                case 0x7A: return WithSub(p, s => OkWith(new byte[] { 0x03, s.MinGain, s.MaxGain, TmaGainRes }));
                 default: return Common7x(ep, p);
             }
         }

@@ -498,7 +498,6 @@ namespace SolleNix.UserControls
                         {
                             Progress.ProgressChanged(100);
                             LogTest.Info("FW download completed.");
-                            Progress.DoneWithProgress(frmMain.getSharedInstance());
                             MessageBox.Show("FW Download completed, please re-scan device!");
                         }
                         else

@@ -517,7 +517,7 @@ namespace SolleNix.UserControls
             {
                 SetControlEnabled(false);
                 ASD_AUTOSET_MECH_TARGET_AZIMUTH();
-                ASDGetTargetMechTilt();
+                ASD_GET_TARGET_MECH_AZIMUTH();
             }
             catch (Exception ex)
             {
