@@ -113,7 +113,7 @@ namespace Tests
             {
                 _form.btnScan_Click(null, EventArgs.Empty);
                 Assert.Empty(DeviceTable.Devices);
-                Assert.Equal(0, Tabs.TabPages.Count);
+                Assert.Empty(Tabs.TabPages);
                 Assert.True(Ui.WaitFor(() => _form.txtLog.Text.Contains("No device found on " + _bus.AppPort)));
 
                 _form.PortName = "/nonexistent/port";
