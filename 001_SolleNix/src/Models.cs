@@ -175,6 +175,9 @@ namespace SolleNix
         public ushort Operation_Band0x09 { get; set; } = 0;
         public ushort Operation_Band0x0A { get; set; } = 0;
         public ushort Operation_Band0x0B { get; set; } = 0;
+        public int Operation_Band1 { get; set; } = 0;
+        public int Operation_Band2 { get; set; } = 0;
+        public int Operation_Band3 { get; set; } = 0;
         public int Beamwidth_Value1 { get; set; } = 0;
         public int Beamwidth_Value2 { get; set; } = 0;
         public int Beamwidth_Value3 { get; set; } = 0;

@@ -5,6 +5,7 @@ using AISG = SolleNix.AISG;
 using DeviceHeader = SolleNix.AntennaHeader;
 using AntConfigData = SolleNix.AntennaConfigData;
 using AntDriveConfig = SolleNix.AISG.AntennaDriveConfig;
+using SubunitAntennaData = SolleNix.AntennaBandData;
 
 namespace Swap_Configuration
 {

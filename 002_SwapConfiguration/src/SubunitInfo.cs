@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using SubunitAntennaData = SolleNix.AntennaBandData;
 
 namespace Swap_Configuration
 {
@@ -52,35 +53,6 @@ namespace Swap_Configuration
         public SubunitAntennaData AntennaData { get; set; } = new SubunitAntennaData();
         public List<SubunitAntennaTableMember> AntennaTable { get; set; } = new List<SubunitAntennaTableMember>();
         public List<SubunitCalibrationTableMember> CalibrationTable { get; set; } = new List<SubunitCalibrationTableMember>();
-    }
-
-    /// <summary>
-    /// Antenna data of one subunit as the vendor antenna data command reports it.
-    /// </summary>
-    [Serializable]
-    public class SubunitAntennaData
-    {
-        public int MotoNum { get; set; } = 0;
-        public int Connector_Num { get; set; } = 0;
-        public int Sensor_Length { get; set; } = 0;
-        public int Data_Pairs_Num { get; set; } = 0;
-        public int Overshoot_Direction { get; set; } = 0;
-        public int Overshoot_Amount { get; set; } = 0;
-        public int Min_Tilt { get; set; } = 0;
-        public int Max_Tilt { get; set; } = 0;
-        public int Operation_Band1 { get; set; } = 0;
-        public int Operation_Band2 { get; set; } = 0;
-        public int Operation_Band3 { get; set; } = 0;
-        public int Beamwidth_Value1 { get; set; } = 0;
-        public int Beamwidth_Value2 { get; set; } = 0;
-        public int Beamwidth_Value3 { get; set; } = 0;
-        public int Beamwidth_Value4 { get; set; } = 0;
-        public int Gain_Value1 { get; set; } = 0;
-        public int Gain_Value2 { get; set; } = 0;
-        public int Gain_Value3 { get; set; } = 0;
-        public int Gain_Value4 { get; set; } = 0;
-        public string Array_ID { get; set; } = string.Empty;
-        public string Drive_Rod_ID { get; set; } = string.Empty;
     }
 
     /// <summary>
