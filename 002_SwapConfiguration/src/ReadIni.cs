@@ -1,16 +1,10 @@
-using System.Runtime.InteropServices;
-using System.Text;
-
 namespace Swap_Configuration
 {
     /// <summary>
-    /// Reads INI-style configuration files (.ngcr2s) through the Windows INI API.
+    /// Reads INI-style configuration files (.ngcr2s) through Global.ContentValue.
     /// </summary>
     public static class ReadIni
     {
-        [DllImport("kernel32")]
-        private static extern int GetPrivateProfileString(string section, string key, string def, StringBuilder retval, int size, string filePath);
-
         /// <summary>
         /// The file being loaded; set before a load.
         /// </summary>
@@ -23,12 +17,10 @@ namespace Swap_Configuration
         /// </summary>
         public static object LoadNGCRDataFromFile(string section, string key, object defaultValue, string filename)
         {
-            StringBuilder stringBuilder = new StringBuilder(1024);
-            // The 1024-character buffer limits a value to 1023 characters plus the terminator.
-            GetPrivateProfileString(section, key, "", stringBuilder, 1024, filename);
-            if (string.IsNullOrEmpty(stringBuilder.ToString().Trim()))
+            string value = Global.ContentValue(section, key, filename);
+            if (string.IsNullOrEmpty(value.Trim()))
                 return defaultValue;
-            return stringBuilder.ToString();
+            return value;
         }
     }
 }

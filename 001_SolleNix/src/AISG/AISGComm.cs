@@ -161,6 +161,7 @@ namespace SolleNix.AISG
             /// </summary>
             public static string ConvertAISG20EpToString(byte ep)
             {
+                // The procedure names are the long ones; I, RR, DM, UA, XID, DONE and FAIL are not.
                 System.Reflection.FieldInfo field = typeof(RETCODE).GetFields().FirstOrDefault(f => f.Name.Length > 4 && (byte)f.GetValue(null) == ep);
                 return field != null ? field.Name : "0x" + ep.ToString("X2");
             }
