@@ -43,19 +43,36 @@ namespace Tests
         }
 
         [Fact]
-        public void ToolsMenuOpensTheTiltTestWindow()
+        public void ToolsMenuOpensTheTiltTestWindowWhoseCreatePlanNeedsNoScan()
         {
             SolleNix.frmMain main = SolleNix.frmMain.getSharedInstance();
             main.Show();
-            string opened = null;
+            main.PortName = _fixture.AppPort;
+            // As after the program's start: no Scan has opened the port yet.
+            SolleNix.AISG.AISGComm.serial_port.Close();
+            SolleNix.AISG.AISGComm.serial_port = null;
+            frmTiltTest opened = null;
+            string[] systems = null;
             Ui.Dialog = f =>
             {
-                opened = f.Text;
-                f.Close();
+                Ui.Dialog = null;
+                opened = (frmTiltTest)f;
+                // Run outside the timer's tick, so the timer answers a message box of the plan.
+                f.BeginInvoke((Action)(() =>
+                {
+                    opened.btnCreatePlan_Click(null, EventArgs.Empty);
+                    systems = Column(opened, 0);
+                    f.Close();
+                }));
             };
             ToolStripMenuItem tools = (ToolStripMenuItem)main.MainMenuStrip.Items.Cast<ToolStripItem>().Single(i => i.Text == "Tools");
             tools.DropDownItems.Cast<ToolStripItem>().Single(i => i.Text == "Tilt life test").PerformClick();
-            Assert.Equal("Tilt life test", opened);
+            Assert.Equal("Tilt life test", opened.Text);
+            Assert.Equal(new[] { "AN000", "AN00008", "SN000", "SN00002" }, systems.OrderBy(s => s));
+            Assert.Empty(Ui.Messages);
+            GC.Collect();
+            GC.WaitForPendingFinalizers();
+            Assert.True(opened.IsDisposed);
         }
 
         [Fact]

@@ -400,16 +400,39 @@ namespace Tests
             Assert.Equal(new[] { longitude, altitude }, new[] { Text(e, "txtGLSLongtitude"), Text(e, "txtGLSAltitude") });
         }
 
+        /// <summary>
+        /// Clicks the button of the beam-master editor with empty readings and returns the vendor
+        /// command octets ("AN" and the command) of the frames it sent.
+        /// </summary>
+        private byte[] SentVendorCommands(Control editor, string button)
+        {
+            Dut("AN00007").Subunits[0].Information.bmInfo = new BMInfo();
+            lock (AISGComm.AISGTraceList)
+                AISGComm.AISGTraceList.Clear();
+            Click(editor, button);
+            lock (AISGComm.AISGTraceList)
+                return AISGComm.AISGTraceList.Where(t => t.Contains(" Command "))
+                    .Select(t => t.Substring(t.LastIndexOf(' ') + 1).Split('-').Select(h => Convert.ToByte(h, 16)).ToArray())
+                    .Where(b => b.Length > 8 && b[3] == 0x90 && b[6] == (byte)'A' && b[7] == (byte)'N').Select(b => b[8]).ToArray();
+        }
+
         [Fact]
-        public void BmGetAllDataShowsAnglesPositionAndSatellites()
+        public void BmGetAllDataSendsItsThreeReadsAndShowsAnglesAndPosition()
         {
             Control e = Editor("AN00007");
-            SolleNix.Subunit sub = Dut("AN00007").Subunits[0];
-            sub.Information.bmInfo = new BMInfo();
-            Click(e, "btnGetAllData");
+            Assert.Equal(new byte[] { 0xEA, 0xFC, 0x4B }, SentVendorCommands(e, "btnGetAllData"));
             Assert.Equal(new[] { "120", "-0.3", "2.5", "51.5", "-0.12", "35" },
                 new[] { "txtCaltavelAzimuth", "txtCaltavelRoll", "txtCaltavelTilt", "txtCaltavelLatitude", "txtCaltavelLongtitude", "txtCaltavelAltitude" }.Select(b => Text(e, b)));
-            Assert.Equal(20, sub.Information.bmInfo.Rx1GNSS_Elev[19].SVID);
+            Assert.Empty(Ui.Messages);
+        }
+
+        [Fact]
+        public void BmReadBmInfoSendsItsNineReadsAndFillsTheSatellites()
+        {
+            Control e = Editor("AN00007");
+            Assert.Equal(new byte[] { 0xEA, 0xFC, 0x4B, 0x45, 0x46, 0x47, 0x48, 0x49, 0x4A }, SentVendorCommands(e, "btnReadBmInfo"));
+            Assert.Equal(20, Dut("AN00007").Subunits[0].Information.bmInfo.Rx1GNSS_Elev[19].SVID);
+            Assert.Equal("120", Text(e, "txtCaltavelAzimuth"));
             Assert.Empty(Ui.Messages);
         }
 

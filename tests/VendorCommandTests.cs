@@ -134,6 +134,7 @@ namespace Tests
             File.WriteAllText(path, Ngcr);
             string loaded = null, filter = null, savedLong = null;
             bool configBusy = false;
+            Form config = null;
             Ui.Dialog = dialog =>
             {
                 object owner = dialog.GetType().GetField("owner", Any)?.GetValue(dialog);
@@ -147,6 +148,7 @@ namespace Tests
                 {
                     // Run outside the timer's tick, so the timer answers the dialogs this opens.
                     configBusy = true;
+                    config = dialog;
                     dialog.BeginInvoke((Action)(() =>
                     {
                         TextBox content = Field<TextBox>(dialog, "txtTableContent");
@@ -196,8 +198,38 @@ namespace Tests
             Assert.Equal("Antenna Model: TESTANT-1\r\nBus Map 1:\r\nAISG Port Num: 1\r\nAISG Port1 Protocol Mode: Multi RET\r\n" +
                 "Assigned Rod ID: A,\r\nBus Map 2:\r\nAISG Port Num: 2\r\nAISG Port2 Protocol Mode: Multi RET\r\nAssigned Rod ID: B,\r\n",
                 Run(form, "GetAntennaConfigData"));
+            Assert.True(config.IsDisposed);
             tool.Close();
             File.Delete(path);
+        }
+
+        [Fact]
+        public void ConfigureRetDialogIsDisposedWhenClosed()
+        {
+            bool disposed = false;
+            Ui.Dialog = dialog =>
+            {
+                if (dialog is frmConfigRET)
+                {
+                    dialog.Disposed += (sender, e) => disposed = true;
+                    dialog.Close();
+                }
+            };
+            frmTool tool = OpenTool("AN00008");
+            try
+            {
+                Field<ToolStripButton>(tool, "tsbConfigRET").PerformClick();
+            }
+            finally
+            {
+                Ui.Dialog = null;
+            }
+            Assert.True(disposed);
+            // An undisposed dialog would be disposed by its finalizer after its font, which ends Mono.
+            GC.Collect();
+            GC.WaitForPendingFinalizers();
+            Assert.Empty(Ui.Messages);
+            tool.Close();
         }
 
         /// <summary>

@@ -54,15 +54,8 @@ namespace SolleNix
         public void btnScan_Click(object sender, EventArgs e)
         {
             AISGPoller.getSharedInstance().stop();
-            try
-            {
-                AISGComm.Open(cboPort.Text);
-            }
-            catch (Exception ex)
-            {
-                CSLog.Output.WriteLine("Cannot open port " + cboPort.Text + ": " + ex.Message);
+            if (!OpenPort())
                 return;
-            }
             foreach (TabPage page in tabDevices.TabPages.Cast<TabPage>().ToList())
                 page.Dispose();
             Global.DutTable.Clear();
@@ -130,9 +123,32 @@ namespace SolleNix
             CSLog.Output.WriteLine(CS.GetSettings());
         }
 
+        /// <summary>
+        /// Opens the port of the port box; a failure is told in the log.
+        /// </summary>
+        private bool OpenPort()
+        {
+            try
+            {
+                AISGComm.Open(cboPort.Text);
+                return true;
+            }
+            catch (Exception ex)
+            {
+                CSLog.Output.WriteLine("Cannot open port " + cboPort.Text + ": " + ex.Message);
+                return false;
+            }
+        }
+
+        /// <summary>
+        /// The tilt life test scans the bus itself, on the port of the port box.
+        /// </summary>
         private void mnuTiltTest_Click(object sender, EventArgs e)
         {
-            new Swap_Configuration.frmTiltTest().ShowDialog(this);
+            if (AISGComm.serial_port == null || !AISGComm.serial_port.IsOpen)
+                OpenPort();
+            using (Swap_Configuration.frmTiltTest form = new Swap_Configuration.frmTiltTest())
+                form.ShowDialog(this);
         }
 
         private void frmMain_FormClosing(object sender, FormClosingEventArgs e)

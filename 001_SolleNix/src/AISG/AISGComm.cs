@@ -61,9 +61,6 @@ namespace SolleNix.AISG
             public const byte frmtHDLCCmdDISC = 0x0F;
         }
 
-        public const byte iFrameType = 0x00;
-        public const byte sFrameType = 0x01;
-        public const byte uFrameType = 0x0F;
         public const byte FRAME_INFORMATION = 0x00;
         public const byte FRAME_SUPERVISORY = 0x01;
         public const byte FRAME_UNUMBERED = 0x0F;
@@ -72,15 +69,10 @@ namespace SolleNix.AISG
         public const int BIT_FLAG_EP = 0x08;
         public const int BIT_FLAG_ALARM = 0x10;
 
-        public enum decodeMsgInError { ERR_DEVICE_ALARM_INDICATION = 0x10, ERR_DECODEMSG_NO_ERROR = 0x20 }
-        public enum enumResult { busy = 0x10, no_error = 0x20 }
-        public enum parseResponseFlags { NN_BUSY = 0x10, NN_SEQ_VALID = 0x20 }
-        public enum enumExitCodes { no_error = 0 }
-        public enum enumProcedures { GET_INFO = 0x05, DEVICE_ENABLE = 0x08, ALARM_SUBSCRIBE = 0x12, UNLOCK_FACTORY_MODE = 0x90 }
-        public enum PDU_EP
+        public enum decodeMsgInError
         {
-            TMA_SET_MODE = 0x70, TMA_GET_MODE = 0x71, TMA_SET_GAIN = 0x72, TMA_GET_GAIN = 0x73, TMA_GET_DEVICE_DATA = 0x75,
-            TMA_CLEAR_ACTIVE_ALARMS = 0x77, TMA_GET_ACTIVE_ALARMS = 0x78, TMA_GET_NUMBER_SUBUNITS = 0x79, TMA_GET_SUPPORTED_FUNCTIONS = 0x7A
+            ERR_DEVICE_ALARM_INDICATION = 0x10,
+            ERR_DECODEMSG_NO_ERROR = 0x20,
         }
 
         public static class decode_MsgIn_Result
@@ -167,45 +159,182 @@ namespace SolleNix.AISG
             }
         }
 
-        public enum FRAMETYPE { _I = 0x00, _S = 0x01, _DM = 0x0F }
-        public enum frameTypes { enumInfo = 0x00, enumReceiveReady = 0x01, enumDisconnect = 0x0F }
-        public enum enumfmt { enumIFrame = 0x00, enumSFrame = 0x01, enumUFrame = 0x0F }
-        public enum POLLFINAL { F = 1 }
-        public enum poll { enumPFBitSetByMaster = 1 }
-        public enum pf_bit { RESPONSE = 1 }
+        public enum FRAMETYPE
+        {
+            _I = 0x00,
+            _S = 0x01,
+            _DM = 0x0F,
+        }
 
-        public enum CHECK { WRONG_ACK = 0x01, WRONG_SEQ = 0x02, WRONG_EP = 0x08 }
-        public enum RESPONSECODE { RESP_ALARM_INDICATION = 0x10, RESP_NEGATIVE_COMPLETION = 0x20 }
-        public enum MsgInResult { E_AnsInvAckNr = 0x01, E_AnsInvSeqNr = 0x02, E_AnsInvEP = 0x08, E_AnsInvInfoField = 0x10, S_AnsGoodMessage = 0x20 }
-        public enum DecodeMsgInErrors { ErrorTransient = 0x10, NoError = 0x20 }
-        public enum MsgInDecodeResult { enumAckNumberMisMatch = 0x01, enumSeqNoMisMatch = 0x02, enumEPMismatch = 0x08, enumDeviceAlarm = 0x10, enumResponseCompleted = 0x20 }
-        public enum READ_TYPE { READ_INVALID_ACK = 0x01, READ_INVALID_SEQ = 0x02, READ_INVALID_EP = 0x08, READ_FAILURE_IND = 0x10, READ_WITH_AIGMMSG_IND = 0x20 }
-        public enum enumParsingMsgErrors { particle_rejected = 0x10, form_bad_message = 0x20 }
+        public enum frameTypes
+        {
+            enumInfo = 0x00,
+            enumReceiveReady = 0x01,
+            enumDisconnect = 0x0F,
+        }
 
-        public enum Return_Code { OK = 0x00, FAIL = 0x0B }
-        public enum OpCode { FAIL_RETCODE = 0x0B }
-        public enum AISG_COMPLETION { CD_NO_ERROR = 0x00, CD_PARAMETERS = 0x0B }
-        public enum RETCODE_TYPE { A_RetCodeAccepted = 0x00, F_RetCodeRejected = 0x0B }
-        public enum enumAISGResponseCode { responseCodeOk = 0x00, responseCodeErrorMessage = 0x0B }
-        public enum enumFunctionErrorCode { enumFunctionNotAccepted = 0x0B }
-        public enum OctetCode { enumOctetString = 0 }
+        public enum enumfmt
+        {
+            enumIFrame = 0x00,
+            enumSFrame = 0x01,
+            enumUFrame = 0x0F,
+        }
+
+        public enum POLLFINAL
+        {
+            F = 1,
+        }
+
+        public enum poll
+        {
+            enumPFBitSetByMaster = 1,
+        }
+
+        public enum pf_bit
+        {
+            RESPONSE = 1,
+        }
+
+        public enum CHECK
+        {
+            WRONG_ACK = 0x01,
+            WRONG_SEQ = 0x02,
+            WRONG_EP = 0x08,
+        }
+
+        public enum RESPONSECODE
+        {
+            RESP_ALARM_INDICATION = 0x10,
+            RESP_NEGATIVE_COMPLETION = 0x20,
+        }
+
+        public enum MsgInResult
+        {
+            E_AnsInvAckNr = 0x01,
+            E_AnsInvSeqNr = 0x02,
+            E_AnsInvEP = 0x08,
+            E_AnsInvInfoField = 0x10,
+            S_AnsGoodMessage = 0x20,
+        }
+
+        public enum DecodeMsgInErrors
+        {
+            ErrorTransient = 0x10,
+            NoError = 0x20,
+        }
+
+        public enum MsgInDecodeResult
+        {
+            enumAckNumberMisMatch = 0x01,
+            enumSeqNoMisMatch = 0x02,
+            enumEPMismatch = 0x08,
+            enumDeviceAlarm = 0x10,
+            enumResponseCompleted = 0x20,
+        }
+
+        public enum READ_TYPE
+        {
+            READ_INVALID_ACK = 0x01,
+            READ_INVALID_SEQ = 0x02,
+            READ_INVALID_EP = 0x08,
+            READ_FAILURE_IND = 0x10,
+            READ_WITH_AIGMMSG_IND = 0x20,
+        }
+
+        public enum enumParsingMsgErrors
+        {
+            particle_rejected = 0x10,
+            form_bad_message = 0x20,
+        }
+
+        public enum Return_Code
+        {
+            OK = 0x00,
+            FAIL = 0x0B,
+        }
+
+        public enum OpCode
+        {
+            FAIL_RETCODE = 0x0B,
+        }
+
+        public enum AISG_COMPLETION
+        {
+            CD_NO_ERROR = 0x00,
+            CD_PARAMETERS = 0x0B,
+        }
+
+        public enum RETCODE_TYPE
+        {
+            A_RetCodeAccepted = 0x00,
+            F_RetCodeRejected = 0x0B,
+        }
+
+        public enum enumAISGResponseCode
+        {
+            responseCodeOk = 0x00,
+            responseCodeErrorMessage = 0x0B,
+        }
+
+        public enum enumFunctionErrorCode
+        {
+            enumFunctionNotAccepted = 0x0B,
+        }
+
+        public enum OctetCode
+        {
+            enumOctetString = 0,
+        }
 
         public enum enumAISGEP
         {
-            setTMAMode = 0x70, getTMAMode = 0x71, setTMAGain = 0x72, getTMAGain = 0x73, setDeviceData = 0x74,
-            getDeviceData = 0x75, createTest = 0x76, clearActiveAlarm = 0x77, getActiveAlarm = 0x78, getSupportedFunctions = 0x7A
+            setTMAMode = 0x70,
+            getTMAMode = 0x71,
+            setTMAGain = 0x72,
+            getTMAGain = 0x73,
+            setDeviceData = 0x74,
+            getDeviceData = 0x75,
+            createTest = 0x76,
+            clearActiveAlarm = 0x77,
+            getActiveAlarm = 0x78,
+            getSupportedFunctions = 0x7A,
         }
 
         public enum APDUtype
         {
-            RAEGetWeightingFactor = 0x73, RAEGetDeviceData = 0x75, RAEClearActiveAlarms = 0x77, RAEGetActiveAlarms = 0x78,
-            RAEGetNumberSubunits = 0x79, RAEGetSupportedFunctions = 0x7A
+            RAEGetWeightingFactor = 0x73,
+            RAEGetDeviceData = 0x75,
+            RAEClearActiveAlarms = 0x77,
+            RAEGetActiveAlarms = 0x78,
+            RAEGetNumberSubunits = 0x79,
+            RAEGetSupportedFunctions = 0x7A,
         }
 
         /// <summary>Alarm codes, from the AISG return code table (AISGParse).</summary>
-        public enum alarmId { tiltFailCurrent = 0x02, pushButtonStuck = 0x03, tiltFailCalibration = 0x0E, failVSWR = 0x11, tiltFailEarth = 0x27 }
-        public enum AOCode { enumMotorCurrentError = 0x02, enumTemperatureCompenstationError = 0x0E, enumVoltageError = 0x0F, enumVSWRError = 0x11, enumTiltError = 0x27 }
-        public enum enumRemoteUnitAlarm { enumCommunicationFailure = 0x11, enumMotorSystemFailure = 0x1A, enumTMAFailure = 0x1B }
+        public enum alarmId
+        {
+            tiltFailCurrent = 0x02,
+            pushButtonStuck = 0x03,
+            tiltFailCalibration = 0x0E,
+            failVSWR = 0x11,
+            tiltFailEarth = 0x27,
+        }
+
+        public enum AOCode
+        {
+            enumMotorCurrentError = 0x02,
+            enumTemperatureCompenstationError = 0x0E,
+            enumVoltageError = 0x0F,
+            enumVSWRError = 0x11,
+            enumTiltError = 0x27,
+        }
+
+        public enum enumRemoteUnitAlarm
+        {
+            enumCommunicationFailure = 0x11,
+            enumMotorSystemFailure = 0x1A,
+            enumTMAFailure = 0x1B,
+        }
 
         public const byte EP_SET_DEVICE_DATA = 0x74;
         public const byte EP_GET_DEVICE_DATA = 0x75;
@@ -231,7 +360,10 @@ namespace SolleNix.AISG
 
         public static class RETCODE
         {
-            public enum RAE_RETURN_CODES { ret_codes_missing_parameter = 0x0B }
+            public enum RAE_RETURN_CODES
+            {
+                ret_codes_missing_parameter = 0x0B,
+            }
 
             public const byte I = 0x00;
             public const byte RR = 0x01;
@@ -314,15 +446,25 @@ namespace SolleNix.AISG
         {
             int result;
             if (msg_in.ep == msg_out.ep)
+            {
                 result = 0x20;
+            }
             else if (msg_in.ep == 0x07)
+            {
                 result = 0x10;
+            }
             else
+            {
                 result = 0x08;
+            }
             if (msg_in.seqNo != device.AckNo)
+            {
                 result |= 0x02;
+            }
             if (msg_in.ackNo != ((device.SeqNo + 1) & 0x07))
+            {
                 result |= 0x01;
+            }
             return result;
         }
 
@@ -343,9 +485,13 @@ namespace SolleNix.AISG
         {
             int pf = (msg.pf & 0x01) << 4;
             if (msg.frameType == FrameType.I_FRAME)
+            {
                 return (byte)(((msg.ackNo & 0x07) << 5) | pf | ((msg.seqNo & 0x07) << 1));
+            }
             if ((msg.frameType & 0x03) == 0x01)
+            {
                 return (byte)(((msg.ackNo & 0x07) << 5) | pf | msg.frameType);
+            }
             return (byte)(msg.frameType | pf);
         }
 
@@ -362,15 +508,42 @@ namespace SolleNix.AISG
         private static byte[] encodeUserParams(HDLCBuf.Identifier.USER_GROUP user)
         {
             List<byte> group = new List<byte>();
-            if (user.unique_id.Length > 0) addParameter(group, HDLCBuf.Identifier.USER_GROUP.UNIQUE_ID, user.unique_id);
-            if (user.hdlc_address != 0) addParameter(group, HDLCBuf.Identifier.USER_GROUP.HDLC_ADDRESS, new[] { user.hdlc_address });
-            if (user.bit_mask.Length > 0) addParameter(group, HDLCBuf.Identifier.USER_GROUP.BIT_MASK, user.bit_mask);
-            if (user.device_type != 0) addParameter(group, HDLCBuf.Identifier.USER_GROUP.DEVICE_TYPE, new[] { user.device_type });
-            if (user.release_id != 0) addParameter(group, HDLCBuf.Identifier.USER_GROUP.RELEASE_ID, new[] { user.release_id });
-            if (user.vendor_code.Length > 0) addParameter(group, HDLCBuf.Identifier.USER_GROUP.VENDOR_CODE, user.vendor_code);
-            if (user.reset_device) addParameter(group, HDLCBuf.Identifier.USER_GROUP.RESET_DEVICE, new byte[0]);
-            if (user.aisg_version_id != 0) addParameter(group, HDLCBuf.Identifier.USER_GROUP.AISG_VERSION_ID, new[] { user.aisg_version_id });
-            if (user.device_type_substance.Length > 0) addParameter(group, HDLCBuf.Identifier.USER_GROUP.DEVICE_TYPE_SUBSTANCE, user.device_type_substance);
+            if (user.unique_id.Length > 0)
+            {
+                addParameter(group, HDLCBuf.Identifier.USER_GROUP.UNIQUE_ID, user.unique_id);
+            }
+            if (user.hdlc_address != 0)
+            {
+                addParameter(group, HDLCBuf.Identifier.USER_GROUP.HDLC_ADDRESS, new[] { user.hdlc_address });
+            }
+            if (user.bit_mask.Length > 0)
+            {
+                addParameter(group, HDLCBuf.Identifier.USER_GROUP.BIT_MASK, user.bit_mask);
+            }
+            if (user.device_type != 0)
+            {
+                addParameter(group, HDLCBuf.Identifier.USER_GROUP.DEVICE_TYPE, new[] { user.device_type });
+            }
+            if (user.release_id != 0)
+            {
+                addParameter(group, HDLCBuf.Identifier.USER_GROUP.RELEASE_ID, new[] { user.release_id });
+            }
+            if (user.vendor_code.Length > 0)
+            {
+                addParameter(group, HDLCBuf.Identifier.USER_GROUP.VENDOR_CODE, user.vendor_code);
+            }
+            if (user.reset_device)
+            {
+                addParameter(group, HDLCBuf.Identifier.USER_GROUP.RESET_DEVICE, new byte[0]);
+            }
+            if (user.aisg_version_id != 0)
+            {
+                addParameter(group, HDLCBuf.Identifier.USER_GROUP.AISG_VERSION_ID, new[] { user.aisg_version_id });
+            }
+            if (user.device_type_substance.Length > 0)
+            {
+                addParameter(group, HDLCBuf.Identifier.USER_GROUP.DEVICE_TYPE_SUBSTANCE, user.device_type_substance);
+            }
             group.InsertRange(0, new[] { HDLCBuf.Identifier.FORMAT_IDENTIFIER, HDLCBuf.Identifier.USER_GROUP_IDENTIFIER, (byte)group.Count });
             return group.ToArray();
         }
@@ -379,7 +552,9 @@ namespace SolleNix.AISG
         {
             int crc = Checksum.FCS_INITIAL;
             foreach (byte b in bytes)
+            {
                 crc = (crc >> 8) ^ Checksum.fcs_table((crc ^ b) & 0xFF);
+            }
             return ~crc & 0xFFFF;
         }
 
@@ -393,7 +568,9 @@ namespace SolleNix.AISG
             {
                 byte[] payload = msg.payload ?? new byte[0];
                 if (version == enumAISGVersion.enumAISG11)
+                {
                     frame.Add(0x01);
+                }
                 frame.Add(msg.ep);
                 frame.Add((byte)payload.Length);
                 frame.Add((byte)(payload.Length >> 8));
@@ -444,7 +621,9 @@ namespace SolleNix.AISG
             checksumBad = body.Length < 4 || !Checksum.fcsCheck(body);
             garbled = checksumBad;
             if (garbled)
+            {
                 return msg;
+            }
 
             HDLCBuf buf = new HDLCBuf(body.Take(body.Length - 2).ToArray());
             try
@@ -466,7 +645,9 @@ namespace SolleNix.AISG
             msg.ep = buf.ep;
             msg.payload = buf.payload ?? new byte[0];
             if (buf.parameters != null && buf.parameters.user != null)
+            {
                 msg.parameters.user = buf.parameters.user;
+            }
             return msg;
         }
 
@@ -491,7 +672,9 @@ namespace SolleNix.AISG
             lock (_portLock)
             {
                 if (serial_port != null && serial_port.IsOpen)
+                {
                     serial_port.Close();
+                }
                 serial_port = new SerialPort(portName, 9600, Parity.None, 8, StopBits.One);
                 serial_port.Open();
                 serial_port.DiscardInBuffer();
@@ -504,10 +687,14 @@ namespace SolleNix.AISG
             {
                 AISGTraceList.Add(DateTime.Now.ToString("HH:mm:ss.fff ") + direction + " " + BitConverter.ToString(frame));
                 if (AISGTraceList.Count > 200)
+                {
                     AISGTraceList.RemoveAt(0);
+                }
             }
             if (Global.EnableAISGTrace)
+            {
                 CSLog.AISG.WriteLine(AISGParse.InterpretFrame(frame, direction, DateTime.Now.ToString("HH:mm:ss.fff")));
+            }
         }
 
         /// <summary>
@@ -572,7 +759,9 @@ namespace SolleNix.AISG
                 try
                 {
                     if (serial_port == null || !serial_port.IsOpen || serial_port.PortName != comPort)
+                    {
                         Open(comPort);
+                    }
                     byte[] frame = encodeFrame(msg_out, _msgOutVersion);
                     trace(frame, AISGParse.Direction.Command);
                     serial_port.DiscardInBuffer();
@@ -581,7 +770,9 @@ namespace SolleNix.AISG
 
                     byte[] reply = readFrame(timeoutMs);
                     if (reply == null)
+                    {
                         return;
+                    }
                     trace(reply, AISGParse.Direction.Response);
                     bool garbled;
                     bool checksumBad;
@@ -637,7 +828,9 @@ namespace SolleNix.AISG
                 foreach (Device device in DeviceTable.Devices.ToList())
                 {
                     if (!thisPortOnly || serial_port == null || device.COMPort == serial_port.PortName)
+                    {
                         DeviceTable.Devices.Remove(device);
+                    }
                 }
             }
         }
@@ -666,13 +859,20 @@ namespace SolleNix.AISG
         {
             switch ((enumDeviceType)deviceType)
             {
-                case enumDeviceType.enumSRETDevice: return new SRETDevice(uniqueId, address);
-                case enumDeviceType.enumMRETDevice: return new MRETDevice(uniqueId, address);
-                case enumDeviceType.enumTMADevice: return new TMADevice(uniqueId, address);
-                case enumDeviceType.enumASDDevice: return new ASDDevice(uniqueId, address);
-                case enumDeviceType.enumGLSDevice: return new GLSDevice(uniqueId, address);
-                case enumDeviceType.enumRAEDevice: return new RAEDevice(uniqueId, address);
-                default: return null;
+                case enumDeviceType.enumSRETDevice:
+                    return new SRETDevice(uniqueId, address);
+                case enumDeviceType.enumMRETDevice:
+                    return new MRETDevice(uniqueId, address);
+                case enumDeviceType.enumTMADevice:
+                    return new TMADevice(uniqueId, address);
+                case enumDeviceType.enumASDDevice:
+                    return new ASDDevice(uniqueId, address);
+                case enumDeviceType.enumGLSDevice:
+                    return new GLSDevice(uniqueId, address);
+                case enumDeviceType.enumRAEDevice:
+                    return new RAEDevice(uniqueId, address);
+                default:
+                    return null;
             }
         }
 
@@ -688,7 +888,9 @@ namespace SolleNix.AISG
             user.bit_mask = mask;
             sendXid(port, 0xFF, user, 150);
             if (aisg_no_reply)
+            {
                 return;
+            }
             if (!messageGarbled)
             {
                 string uniqueId = Utils.bytesToString(msg_in.parameters.user.unique_id);
@@ -699,12 +901,16 @@ namespace SolleNix.AISG
                     device.COMPort = port;
                     device.AISGVersion = enumAISGVersion.enumAISG20;
                     lock (DeviceTable.Mutex)
+                    {
                         DeviceTable.Devices.Add(device);
+                    }
                 }
                 return;
             }
             if (bit >= 8 * 32)
+            {
                 return;
+            }
             int length = bit / 8 + 1;
             for (int value = 0; value < 2; value++)
             {
@@ -714,7 +920,9 @@ namespace SolleNix.AISG
                 Array.Copy(mask, 0, nextMask, length - mask.Length, mask.Length);
                 nextMask[length - 1 - bit / 8] |= (byte)(1 << (bit % 8));
                 if (value == 1)
+                {
                     nextPattern[length - 1 - bit / 8] |= (byte)(1 << (bit % 8));
+                }
                 scanBranch(port, nextPattern, nextMask, bit + 1);
             }
         }
@@ -726,7 +934,9 @@ namespace SolleNix.AISG
         public static void vendorScan_task(SerialPort port)
         {
             if (port == null)
+            {
                 return;
+            }
             scanBranch(port.PortName, new byte[] { 0 }, new byte[] { 0 }, 0);
         }
 
@@ -737,7 +947,9 @@ namespace SolleNix.AISG
         public static void deviceScan_task(SerialPort port)
         {
             if (port == null)
+            {
                 return;
+            }
             foreach (Device device in DeviceTable.Devices.Where(d => d.COMPort == port.PortName).ToList())
             {
                 device.connectToBus();
@@ -759,7 +971,9 @@ namespace SolleNix.AISG
         public static void aisg20Reset_Broadcast()
         {
             if (serial_port == null)
+            {
                 return;
+            }
             HDLCBuf.Identifier.USER_GROUP user = new HDLCBuf.Identifier.USER_GROUP();
             user.reset_device = true;
             sendXid(serial_port.PortName, 0xFF, user, 150);
@@ -785,7 +999,9 @@ namespace SolleNix.AISG
         public static void aisg11Revert()
         {
             if (serial_port != null)
+            {
                 sendXid(serial_port.PortName, 0xFF, versionUser(1), 150);
+            }
         }
 
         /// <summary>
@@ -794,7 +1010,9 @@ namespace SolleNix.AISG
         public static void aisg20Revert()
         {
             if (serial_port != null)
+            {
                 sendXid(serial_port.PortName, 0xFF, versionUser(2), 150);
+            }
         }
 
         /// <summary>
@@ -803,7 +1021,9 @@ namespace SolleNix.AISG
         public static void ATM3aisg11Revert()
         {
             foreach (Device device in DeviceTable.Devices.Where(d => d.DeviceType == enumDeviceType.enumTMADevice).ToList())
+            {
                 sendXid(device.COMPort, device.Address, versionUser(1), 150);
+            }
         }
 
         #endregion

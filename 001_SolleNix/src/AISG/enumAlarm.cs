@@ -1,11 +1,11 @@
 namespace SolleNix.AISG
 {
-    /// <summary>
-    /// State byte after each alarm code in an alarm indication.
-    /// </summary>
-    public enum enumAlarm
-    {
-        Cleared = 0,
-        Active = 1,
-    }
+	/// <summary>
+	/// State byte after each alarm code in an alarm indication.
+	/// </summary>
+	public enum enumAlarm
+	{
+		Cleared = 0,
+		Active = 1,
+	}
 }

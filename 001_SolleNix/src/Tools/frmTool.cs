@@ -79,23 +79,25 @@ namespace SolleNix.Tools
         /// </summary>
         private void tsbConfigRET_Click(object sender, EventArgs e)
         {
-            frmConfigRET frmConfig = new frmConfigRET(_dut);
-            if (frmConfig.ShowDialog(this) != DialogResult.OK)
-                return;
-            try
+            using (frmConfigRET frmConfig = new frmConfigRET(_dut))
             {
-                this.Enabled = false;
-                TestResult result = RetConfiguration.Write(_dut, frmConfig.antennaHeader, frmConfig.antBands, frmConfig.antennaConfigData);
-                Utils.ValidateResult(result);
-                MessageBox.Show(result.results, "Configure RET");
-            }
-            catch (Exception ex)
-            {
-                MessageBox.Show(ex.Message, "Error", MessageBoxButtons.OK, MessageBoxIcon.Error);
-            }
-            finally
-            {
-                this.Enabled = true;
+                if (frmConfig.ShowDialog(this) != DialogResult.OK)
+                    return;
+                try
+                {
+                    this.Enabled = false;
+                    TestResult result = RetConfiguration.Write(_dut, frmConfig.antennaHeader, frmConfig.antBands, frmConfig.antennaConfigData);
+                    Utils.ValidateResult(result);
+                    MessageBox.Show(result.results, "Configure RET");
+                }
+                catch (Exception ex)
+                {
+                    MessageBox.Show(ex.Message, "Error", MessageBoxButtons.OK, MessageBoxIcon.Error);
+                }
+                finally
+                {
+                    this.Enabled = true;
+                }
             }
         }
     }

@@ -47,6 +47,7 @@ namespace SolleNix.UserControls
         private Button btnGetRx1CN0;
         private Button btnGetRx1Az;
         private Button btnGetRx1Elev;
+        private Button btnReadBmInfo;
         private DUT _dut = null;
         private string _subunitNr = string.Empty;
         private System.ComponentModel.IContainer components = null;
@@ -326,6 +327,13 @@ namespace SolleNix.UserControls
 
         private void btnGetAllData_Click(object sender, EventArgs e)
         {
+            // The three readings are requested in this fixed order.
+            string[] commands = new string[] { "GET_GPS_ADC_DATA", "GET_GPS_DATA", "GET_INSTANTANEOUS_ANGLES" };
+            Run(commands);
+        }
+
+        private void btnReadBmInfo_Click(object sender, EventArgs e)
+        {
             // ReadBmInfo sends every read in its fixed order and returns the error text, empty
             // when all of them passed.
             try
@@ -463,6 +471,7 @@ namespace SolleNix.UserControls
             this.btnGetRx1CN0 = new System.Windows.Forms.Button();
             this.btnGetRx1Az = new System.Windows.Forms.Button();
             this.btnGetRx1Elev = new System.Windows.Forms.Button();
+            this.btnReadBmInfo = new System.Windows.Forms.Button();
             this.SuspendLayout();
             // 
             // btnGetAllData
@@ -763,6 +772,16 @@ namespace SolleNix.UserControls
             this.btnGetRx1Elev.UseVisualStyleBackColor = true;
             this.btnGetRx1Elev.Click += new System.EventHandler(this.btnGetRx1Elev_Click);
             // 
+            // btnReadBmInfo
+            // 
+            this.btnReadBmInfo.Location = new System.Drawing.Point(382, 164);
+            this.btnReadBmInfo.Name = "btnReadBmInfo";
+            this.btnReadBmInfo.Size = new System.Drawing.Size(120, 23);
+            this.btnReadBmInfo.TabIndex = 85;
+            this.btnReadBmInfo.Text = "Read BM Info";
+            this.btnReadBmInfo.UseVisualStyleBackColor = true;
+            this.btnReadBmInfo.Click += new System.EventHandler(this.btnReadBmInfo_Click);
+            // 
             // uSubunitBM
             // 
             this.AutoScaleDimensions = new System.Drawing.SizeF(6F, 13F);
@@ -798,6 +817,7 @@ namespace SolleNix.UserControls
             this.Controls.Add(this.btnGetRx1CN0);
             this.Controls.Add(this.btnGetRx1Az);
             this.Controls.Add(this.btnGetRx1Elev);
+            this.Controls.Add(this.btnReadBmInfo);
             this.Margin = new System.Windows.Forms.Padding(0);
             this.Name = "uSubunitBM";
             this.Size = new System.Drawing.Size(600, 450);

@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using System.Linq;
 using SolleNix;
 using SolleNix.AISG;
-using AISG = SolleNix.AISG;
 using static SolleNix.AISG.Fields;
 using static SolleNix.AISG.AISGComm;
 using static SolleNix.CSLog.Output.LogTest;
