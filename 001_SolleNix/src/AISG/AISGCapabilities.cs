@@ -471,7 +471,7 @@ namespace SolleNix.AISG
                 {
                     for (int i = 14; i <= 21; i++)
                     {
-                        if ((operband & bandTable[i].bitValue) == bandTable[i].bitValue)
+                        if ((operBandExt8 & bandTable[i].bitValue) == bandTable[i].bitValue)
                         {
                             if (lowFreqband < bandTable[i].UL_Low)
                                 lowFreqband = bandTable[i].UL_Low;
@@ -489,7 +489,7 @@ namespace SolleNix.AISG
                 {
                     for (int i = 22; i < 33; i++)
                     {
-                        if ((operband & bandTable[i].bitValue) == bandTable[i].bitValue)
+                        if ((operBandExt9 & bandTable[i].bitValue) == bandTable[i].bitValue)
                         {
                             if (lowFreqband < bandTable[i].UL_Low)
                                 lowFreqband = bandTable[i].UL_Low;
