@@ -382,7 +382,7 @@ namespace SolleNix.AISG
         /// </summary>
         private static double GetTilt(byte[] ba, int twoBytesIdx)
         {
-            return GetInt16(ba, twoBytesIdx) * 0.1;  // .1 comes from page 39 of 'm.1815-1 RET Interface Standard.pdf'
+            return (short)GetInt16(ba, twoBytesIdx) * 0.1;  // .1 comes from page 39 of 'm.1815-1 RET Interface Standard.pdf'
         }
 
         /// <summary>
@@ -672,12 +672,12 @@ namespace SolleNix.AISG
                             strings.Add("Antenna number " + ba[6].ToString());
                             if (isResponse)
                             {
-                                // The first value byte is the return code, so pgv - 1 alarm codes
-                                // follow from byte 7. Example: a pgv of 3 yields two alarms, at
-                                // bytes 7 and 8.
-                                for (int j = 0; j < pgv - 1 && 7 + j < ba.Length; j++)
+                                // The first value bytes are the antenna number and the return code, so
+                                // pgv - 2 alarm codes follow from byte 8. Example: a pgv of 4 yields two
+                                // alarms, at bytes 8 and 9.
+                                for (int j = 0; j < pgv - 2 && 8 + j < ba.Length; j++)
                                 {
-                                    strings.Add(string.Format("Alarm number {0}{1}.", j + 1, InterpretReturnCodeForSecondaryDevices(ba[7 + j])));
+                                    strings.Add(string.Format("Alarm number {0}{1}.", j + 1, InterpretReturnCodeForSecondaryDevices(ba[8 + j])));
                                 }
                             }
                             break;
@@ -714,7 +714,7 @@ namespace SolleNix.AISG
                     int xxx = ControlByte2 & 0x0C;
                     xxx >>= 2;
 
-                    string[] SFrameCommand = new[]{ "RR (Receive ready)", "REJ (Reject)", "RNR (Receive not ready)", "SREJ (Selective reject)" };
+                    string[] SFrameCommand = new[]{ "RR (Receive ready)", "RNR (Receive not ready)", "REJ (Reject)", "SREJ (Selective reject)" };
                     strings.Add(string.Format("S frame {0},pf {1},seq {2}", SFrameCommand[xxx], (ControlByte2 & 0x10) >> 4, (ControlByte2 & 0xE0) >> 5));
                 }
                 else switch (control)
@@ -1000,9 +1000,9 @@ namespace SolleNix.AISG
             switch (field._format)
             {
                 case DisplayFormat.Text:
-                    // For text fields, the length is taken from frame bytes 4-5 and capped at the
-                    // field's table length.
-                    int length = GetInt16(buffer, 4);
+                    // For text fields, the length is taken from frame bytes 4-5, less the value
+                    // bytes before offset, and capped at the field's table length.
+                    int length = GetInt16(buffer, 4) - (offset - 6);
                     length = Math.Min(length, field._length);
                     return input + ByteArrayToAsciiString(buffer, offset, length, DisplayFormat.Text);
 
@@ -1015,11 +1015,11 @@ namespace SolleNix.AISG
                         int index = offset + i * 2;
                         if (field._format == DisplayFormat.int16)
                         {
-                            sb.Append(Get_uInt16(buffer, index).ToString());
+                            sb.Append(((short)GetInt16(buffer, index)).ToString());
                         }
                         else
                         {
-                            sb.Append(GetInt16(buffer, index).ToString());
+                            sb.Append(Get_uInt16(buffer, index).ToString());
                         }
                         sb.Append(" ");
                     }
