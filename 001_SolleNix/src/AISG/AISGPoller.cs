@@ -177,10 +177,14 @@ namespace SolleNix.AISG
 			task.MethodName = "poll";
 			task.Args = null;
 			AISGThreadPool.getSharedAISGThreadPool().EnqueueTask(task);
-			if (timer != null) {
+			Timer t = timer;
+			if (t != null) {
 				// Re-armed only after queuing, as a one-shot timer, so ticks cannot pile up while
 				// a poll runs.
-				timer.Change(TIME_INTERVAL_IN_MILLISECONDS, -1);
+				try {
+					t.Change(TIME_INTERVAL_IN_MILLISECONDS, -1);
+				} catch (ObjectDisposedException) {
+				}
 			}
 		}
 
@@ -199,7 +203,11 @@ namespace SolleNix.AISG
 			while (_isBusy) {
 				Utils.sleep(10);
 			}
+			Timer t = timer;
 			timer = null;
+			if (t != null) {
+				t.Dispose();
+			}
 		}
 
 		public bool IsRunning()
