@@ -79,7 +79,35 @@ namespace SolleNix.AISG
             public Int16 MechRollThresholdsLower { get; set; } = 0;
  
             public ASDSubunit(string subunitNr) : base (subunitNr) { }
-            public ASDSubunit(Subunit src) : base(src) { }
+            public ASDSubunit(Subunit src) : base(src)
+            {
+                ASDSubunit s = src as ASDSubunit;
+                if (s == null)
+                    return;
+                SupportedFunctions = s.SupportedFunctions;
+                FailCode = s.FailCode;
+                TargetMechanicalTilt = s.TargetMechanicalTilt;
+                CalculatedTilt = s.CalculatedTilt;
+                TiltPrecision = s.TiltPrecision;
+                LowestCalculatedTilt = s.LowestCalculatedTilt;
+                HighestCalculatedTilt = s.HighestCalculatedTilt;
+                MechTiltThresholdsUpper = s.MechTiltThresholdsUpper;
+                MechTiltThresholdsLower = s.MechTiltThresholdsLower;
+                TargetMechanicalAzimuth = s.TargetMechanicalAzimuth;
+                CalculatedAzimuth = s.CalculatedAzimuth;
+                AzimuthPrecision = s.AzimuthPrecision;
+                LowestCalculatedAzimuth = s.LowestCalculatedAzimuth;
+                HighestCalculatedAzimuth = s.HighestCalculatedAzimuth;
+                MechAzimuthThresholdsUpper = s.MechAzimuthThresholdsUpper;
+                MechAzimuthThresholdsLower = s.MechAzimuthThresholdsLower;
+                TargetMechanicalRoll = s.TargetMechanicalRoll;
+                CalculatedRoll = s.CalculatedRoll;
+                RollPrecision = s.RollPrecision;
+                LowestCalculatedRoll = s.LowestCalculatedRoll;
+                HighestCalculatedRoll = s.HighestCalculatedRoll;
+                MechRollThresholdsUpper = s.MechRollThresholdsUpper;
+                MechRollThresholdsLower = s.MechRollThresholdsLower;
+            }
         }
         #region  GetNumberSubunits
         /// <summary>
@@ -573,7 +601,7 @@ namespace SolleNix.AISG
         /// </summary>
         private InvokeProcedure.enumRetVal asdCalibrate(List<object> args)
         {
-            asdGetSupportedFunctionsArgs myArgs = (asdGetSupportedFunctionsArgs)args[0];
+            asdCalibrateArgs myArgs = (asdCalibrateArgs)args[0];
 
             if (Disconnected)
                 return InvokeProcedure.enumRetVal.disconnected;
