@@ -534,16 +534,17 @@ namespace SolleNix.AISG
                             // check that the fields fit inside the payload. Field sizes vary from
                             // device to device, and some replies are malformed, so the layout is
                             // confirmed before any field is used.
-                            for (j = 0; i < AISGComm.msg_in.payload.Length && j < 5; j++)
+                            for (j = 0; i < AISGComm.msg_in.payload.Length && j < 4; j++)
                             {
                                 // Each step skips one length byte plus that many bytes. For
                                 // example, a length of 3 moves i forward by 4.
                                 i += AISGComm.msg_in.payload[i] + 1;
                             }
-                            // Parsing goes ahead only when the walk got through at least four
-                            // length prefixes. Otherwise the method falls through and returns
-                            // invalid_response even though the reply was acknowledged.
-                            if (j >= 4)
+                            // Parsing goes ahead only when the walk got through four length
+                            // prefixes and the fourth field ends inside the payload. Otherwise the
+                            // method falls through and returns invalid_response even though the
+                            // reply was acknowledged.
+                            if (j >= 4 && i <= AISGComm.msg_in.payload.Length)
                             {
                                 i = 1;
                                 ProdNr = Utils.bytesToString(AISGComm.msg_in.payload, i + 1, (Int32)AISGComm.msg_in.payload[i]);
