@@ -651,13 +651,13 @@ namespace SolleNix.AISG {
             return val;
         }
         /// <summary>
-        /// The sum is built in an int first, so a 4 byte value with the top bit set turns negative,
-        /// and Convert.ToUInt32 then throws OverflowException.
+        /// The sum is built in a uint, so a 4 byte value with the top bit set keeps its unsigned
+        /// value.
         /// </summary>
         public uint ConvertRawValueToUInt() {
-            int val = 0;
+            uint val = 0;
             for (int i = 0; i < _rawValue.Length; i++) {
-                val = val + (_rawValue[i] << 8 * i);
+                val = val + ((uint)_rawValue[i] << 8 * i);
             }
             return Convert.ToUInt32(val);
         }
