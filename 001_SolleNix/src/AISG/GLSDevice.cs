@@ -67,7 +67,17 @@ namespace SolleNix.AISG
             {
                 // Each subunit is rebuilt through the Subunit copy constructor, so the copy holds
                 // its own subunit objects.
-                Subunits.Add(new GLSSubunit(subunit));
+                Subunits.Add(new GLSSubunit(subunit)
+                {
+                    SupportedFunctions = subunit.SupportedFunctions,
+                    FailCode = subunit.FailCode,
+                    Latitude = subunit.Latitude,
+                    LatitudePrecision = subunit.LatitudePrecision,
+                    Longitude = subunit.Longitude,
+                    LongitudePrecision = subunit.LongitudePrecision,
+                    Altitude = subunit.Altitude,
+                    AltitudePrecision = subunit.AltitudePrecision
+                });
             }
         }
 
