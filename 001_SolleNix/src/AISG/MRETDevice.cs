@@ -91,11 +91,11 @@ namespace SolleNix.AISG
                         AckNo = (byte)((AckNo + 1) & 0x7);
                         Busy = false;
                         PollStopWatch.Restart();    // a good response, sw restart
-                        // Only payload[0] is length-checked, yet payload[1] is read right after.
-                        // The other procedures require Length > 1.
+                        // The return code in payload[0] needs one byte; the antenna count in
+                        // payload[1] is read only when the payload holds it.
                         if (AISGComm.msg_in.payload.Length > 0)
                         {
-                            if (AISGComm.msg_in.payload[0] == (byte)AISGComm.Return_Code.OK)
+                            if (AISGComm.msg_in.payload[0] == (byte)AISGComm.Return_Code.OK && AISGComm.msg_in.payload.Length > 1)
                             {
                                 // Subunits is cleared only after an OK return code. A FAIL reply
                                 // or a malformed reply keeps the previous list.
