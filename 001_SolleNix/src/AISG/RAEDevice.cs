@@ -83,14 +83,28 @@ namespace SolleNix.AISG
         public RAEDevice(RAEDevice src_device)
            : base(src_device.UniqueID, src_device.Address)
         {
+            DeviceType = enumDeviceType.enumRAEDevice;
             Subunits = new List<RAESubunit>();
             Subunits.Clear();
             foreach (RAESubunit subunit in src_device.Subunits)
             {
-                // Only the Subunit part is copied, so the RAE-specific values such as
-                // SupportedFunctions and the weighting-factor strings start at their defaults in
-                // the copy.
-                Subunits.Add(new RAESubunit((Subunit)subunit));
+                // The Subunit part is copied first, then the RAE-specific values.
+                Subunits.Add(new RAESubunit((Subunit)subunit)
+                {
+                    SupportedFunctions = subunit.SupportedFunctions,
+                    WeightingFactorInfo = subunit.WeightingFactorInfo,
+                    WeightingFactorVer = subunit.WeightingFactorVer,
+                    EleTiltSmaplePointsNum = subunit.EleTiltSmaplePointsNum,
+                    EleTiltDeg = subunit.EleTiltDeg,
+                    BroadcaseBeamwidthNum = subunit.BroadcaseBeamwidthNum,
+                    BroadcaseBeamwidthDeg = subunit.BroadcaseBeamwidthDeg,
+                    FreqBandNum = subunit.FreqBandNum,
+                    FreqBands = subunit.FreqBands,
+                    RFPortNum = subunit.RFPortNum,
+                    AdvancedParams = subunit.AdvancedParams,
+                    AmplitudePgase = subunit.AmplitudePgase,
+                    FailCode = subunit.FailCode
+                });
             }
         }
 
@@ -904,13 +918,13 @@ namespace SolleNix.AISG
                                                 {
                                                     count++;
                                                     data = new byte[2] { AISGComm.msg_in.payload[index++], AISGComm.msg_in.payload[index++] };
-                                                    // BitConverter.ToInt16 is signed, so raw values
-                                                    // above 32767 would show as negative frequencies.
+                                                    // BitConverter.ToUInt16 is unsigned, so raw values
+                                                    // above 32767 stay positive frequencies.
                                                     // The division by 10 turns tenths into MHz.
-                                                    string lf = (Convert.ToDouble(BitConverter.ToInt16(data, 0)) / 10).ToString("0.0");
+                                                    string lf = (Convert.ToDouble(BitConverter.ToUInt16(data, 0)) / 10).ToString("0.0");
 
                                                     data = new byte[2] { AISGComm.msg_in.payload[index++], AISGComm.msg_in.payload[index++] };
-                                                    string hf = (Convert.ToDouble(BitConverter.ToInt16(data, 0)) / 10).ToString("0.0");
+                                                    string hf = (Convert.ToDouble(BitConverter.ToUInt16(data, 0)) / 10).ToString("0.0");
 
                                                     bandName += string.Format("Band_{0} | {1} MHz | {2} MHz\r\n", count, lf, hf);
                                                 } while (index < AISGComm.msg_in.payload.Length);
