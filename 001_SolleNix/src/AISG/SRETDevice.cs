@@ -162,7 +162,7 @@ namespace SolleNix.AISG
                         AckNo = (byte)((AckNo + 1) & 7);
                         Busy = false;
                         PollStopWatch.Restart();
-                        if (AISGComm.msg_in.payload.Length > 1)
+                        if (AISGComm.msg_in.payload.Length > 0)
                         {
                             if (AISGComm.msg_in.payload[0] == 0)
                             {
@@ -171,7 +171,7 @@ namespace SolleNix.AISG
                                 Subunits[0].alarms.Clear();
                                 return InvokeProcedure.enumRetVal.no_error;
                             }
-                            else if (AISGComm.msg_in.payload[1] == 11)
+                            else if (AISGComm.msg_in.payload.Length > 1 && AISGComm.msg_in.payload[1] == 11)
                                 return InvokeProcedure.enumRetVal.fail_retcode;
                         }
                     }
@@ -245,9 +245,8 @@ namespace SolleNix.AISG
                         AckNo = (byte)((AckNo + 1) & 7);
                         Busy = false;
                         PollStopWatch.Restart();
-                        // The check is Length > 0, but the failure branch reads payload[1]. A
-                        // one-byte payload with a nonzero code therefore depends on the array
-                        // holding that index.
+                        // The check is Length > 0. The failure branch reads payload[1] only when
+                        // the payload holds that index.
                         if (AISGComm.msg_in.payload.Length > 0)
                         {
                             if (AISGComm.msg_in.payload[0] == 0)
@@ -264,7 +263,7 @@ namespace SolleNix.AISG
                                     return InvokeProcedure.enumRetVal.no_error;
                                 }
                             }
-                            else if (AISGComm.msg_in.payload[1] == 11)
+                            else if (AISGComm.msg_in.payload.Length > 1 && AISGComm.msg_in.payload[1] == 11)
                                 return InvokeProcedure.enumRetVal.fail_retcode;
                         }
                     }
