@@ -71,7 +71,7 @@ namespace SolleNix.AISG
                         Busy = false;
                         PollStopWatch.Restart();
                         if (AISGComm.msg_in.payload.Length > 0)
-                            if (AISGComm.msg_in.payload[0] == 0) // function accepted successfully
+                            if (AISGComm.msg_in.payload[0] == 0 && AISGComm.msg_in.payload.Length > 1) // function accepted successfully
                             {
                                 Subunits.Clear();
                                 // payload[1] is the subunit count. Subunits are named "1", "2" and
@@ -904,6 +904,16 @@ namespace SolleNix.AISG
 
             public TMASubunit(Subunit src) : base(src)
             {
+                TMASubunit tma_src = src as TMASubunit;
+                if (tma_src != null)
+                {
+                    SupportedFunctions = tma_src.SupportedFunctions;
+                    Mode = tma_src.Mode;
+                    GainFigure = tma_src.GainFigure;
+                    MinGain = tma_src.MinGain;
+                    MaxGain = tma_src.MaxGain;
+                    GainRes = tma_src.GainRes;
+                }
             }
 
             public enumTMAMode Mode { get; set; }
