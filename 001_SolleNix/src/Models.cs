@@ -12,6 +12,7 @@ namespace SolleNix
         public double Ele { get; set; } = 0;
     }
 
+    [System.Serializable]
     public class TelemetryItems
     {
         public long OrdVolt { get; set; } = 0;
@@ -36,6 +37,7 @@ namespace SolleNix
 
 
 
+    [System.Serializable]
     public class CRETv3MotorPWM
     {
         /// <summary>
@@ -46,6 +48,7 @@ namespace SolleNix
         public uint Push_PWM { get; set; } = 200;
     }
 
+    [System.Serializable]
     public class CRETv3MotorStartSpeed
     {
         /// <summary>
@@ -57,6 +60,7 @@ namespace SolleNix
         public byte DriveSpeedColdTemperature { get; set; } = 10;
     }
 
+    [System.Serializable]
     public class AntennaHeader
     {
         /// <summary>
@@ -93,6 +97,7 @@ namespace SolleNix
         public string Sharing_Mode { get; set; } = "0";
     }
 
+    [System.Serializable]
     public class PositionSensing
     {
         public float Tilt { get; set; } = 0;
@@ -103,6 +108,7 @@ namespace SolleNix
         public int ZSense { get; set; } = 0;
     }
 
+    [System.Serializable]
     public class AntennaConfigData
     {
         /// <summary>
@@ -143,6 +149,7 @@ namespace SolleNix
         public IList<BusMap> AISGBusMap { get; set; } = new List<BusMap>();
     }
 
+    [System.Serializable]
     public class BusMap
     {
         public byte AISGPortNum { get; set; } = 0;
@@ -199,6 +206,7 @@ namespace SolleNix
     }
 
     
+    [System.Serializable]
     public class EncoderStatisticsItems
     {
         public uint AbsolutePosition { get; set; } = 0;
