@@ -551,6 +551,7 @@ namespace SolleNix.Scripts
                                     return reportResult;
                                 }
                             }
+                            reportResult.UpdateResult(LogTest.Error(RETCODE.ConvertToString(msg_in.payload[returnCodeIndex], device.ProdNr)));
                         }
                     }
                     // Ack, sequence and endpoint errors are each logged, so one reply can add
