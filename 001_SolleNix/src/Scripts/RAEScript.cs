@@ -253,10 +253,10 @@ namespace SolleNix.Scripts
             else
             {
                 // While the device is busy, no new payload is built, so the subunit octet never
-                // goes through the increment above. For an MRET device the offset is bumped here
-                // instead, so that the return code is read after the subunit number in the delayed
-                // reply.
-                if (device.DeviceType == enumDeviceType.enumMRETDevice)
+                // goes through the increment above. For an MRET device, or a command that carries
+                // the subunit number, the offset is bumped here instead, so that the return code is
+                // read after the subunit number in the delayed reply.
+                if (device.DeviceType == enumDeviceType.enumMRETDevice || CommandNeedSubunitNr(Command))
                 {
                     PayloadPosition++;
                 }
