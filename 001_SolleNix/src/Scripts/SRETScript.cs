@@ -595,6 +595,7 @@ namespace SolleNix.Scripts
                                     return result;
                                 }
                             }
+                            result.UpdateResult(LogTest.Error(AISGComm.RETCODE.ConvertToString(AISGComm.msg_in.payload[InHeaderLen], device.ProdNr)));
 
                         }//end if (msg_in.payload(0) = AISG.CODE.RetCode_TypicalReponse)
                     }
