@@ -189,9 +189,9 @@ namespace SolleNix.UserControls
 
                 // The tilt box holds degrees, but the unit takes tenths, rounded to a whole number
                 // and sent as two little-endian bytes. For example, "3.5" gives 35, sent as 0x23,
-                // 0x00. Text that does not parse, or a negative value, throws, and the message
-                // appears in the alarm box.
-                uint tilt = Convert.ToUInt32(Convert.ToDouble(txtCurrTilt.Text) * 10);
+                // 0x00. Text that does not parse throws, and the message appears in the alarm
+                // box.
+                int tilt = Convert.ToInt32(Convert.ToDouble(txtCurrTilt.Text) * 10);
                 _dut.DeliveryParam = new byte[] { (byte)(tilt & 0xFF), (byte)((tilt >> 8) & 0xFF) };
                 TestResult result = AisgTaskScript.Run(typeof(MRETScript),
                                             "ANTENNA_SET_TILT",
@@ -484,7 +484,7 @@ namespace SolleNix.UserControls
                         (byte)((offset >> 8) & 0xFF),
                         (byte)str.Length
                     };
-                    result.UpdateResult(result = AisgTaskScript.Run(typeof(SharedScript),
+                    result.UpdateResult(AisgTaskScript.Run(typeof(SharedScript),
                                                 "READ_USER_DATA",
                                                 _dut, _subunitNr));
                     Utils.ValidateResult(result);
