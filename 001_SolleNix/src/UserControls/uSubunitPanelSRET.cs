@@ -465,12 +465,12 @@ namespace SolleNix.UserControls
           _dut.DeliveryParam = lstData.ToArray();
 
           TestResult tRes = AisgTaskScript.Run(typeof(SharedScript), "WRITE_USER_DATA", _dut, _subunitNr);
-          // Waits 500 ms, then reads the same range back. The check below runs on the result of
-          // that read.
+          // Waits 500 ms, then reads the same range back. The check below runs on the write result
+          // updated with that read.
           Utils.sleep(500);
 
           _dut.DeliveryParam = new byte[] { ((byte)(offset & 0xff)), ((byte)((offset >> 8) & 0xff)), ((byte)strData.Length) };
-          tRes.UpdateResult(tRes = AisgTaskScript.Run(typeof(SharedScript), "READ_USER_DATA", _dut, _subunitNr));
+          tRes.UpdateResult(AisgTaskScript.Run(typeof(SharedScript), "READ_USER_DATA", _dut, _subunitNr));
           Utils.ValidateResult(tRes);
         }
 
