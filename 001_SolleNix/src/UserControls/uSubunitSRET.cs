@@ -205,14 +205,14 @@ namespace SolleNix.UserControls
             try
             {
                 SetControlEnabled(false);
+                this.result = new TestResult(TestResult.enumTestStatus.Pass);
                 foreach (SolleNix.AISG.Fields.enumFieldNo fieldNo in fieldNos)
                 {
                     _subunit.TargetFieldNo = fieldNo;
                     // Fields are requested one at a time in array order. The first exception stops
                     // the remaining fields.
                     TestResult tempResult = AisgTaskScript.Run(typeof(SRETScript), "GET_DEVICE_DATA", _dut, _subunit.Information.SubunitNr);
-                    // Each field's result is merged into whatever result the last action left,
-                    // rather than a fresh one.
+                    // Each field's result is merged into a fresh result started for this read.
                     this.result.UpdateResult(tempResult);
                 }
                 Utils.ValidateResult(result);
@@ -466,10 +466,9 @@ namespace SolleNix.UserControls
                 if (decimal.TryParse(str, out temp))
                 {
                     // Gain is stored in tenths, one byte per value. For example, 17.5 becomes 175.
-                    // Anything above 25.5 is refused. A negative value passes this check, but
-                    // Convert.ToByte then throws.
-                    short tempShort = Convert.ToInt16(temp * 10);
-                    if (tempShort > byte.MaxValue)
+                    // Anything above 25.5 or below zero is refused.
+                    decimal tempShort = Math.Round(temp * 10);
+                    if (tempShort < 0 || tempShort > byte.MaxValue)
                     {
                         MessageBox.Show("Invalid Gain Value: " + str);
                         // Returning here skips both the set and the read-back, so no values from
