@@ -291,7 +291,7 @@ namespace Swap_Configuration.AISG
 		{
 			// Tilt is sent in tenths of a degree. Example: bytes 0x2c 0x01 give 300, shown as
 			// 30.000.
-			return GetInt16(ba, twoBytesIdx) * 0.1;
+			return unchecked((short)GetInt16(ba, twoBytesIdx)) * 0.1;
 		}
 
 		private static int GetInt16(byte[] ba, int firstByteIndex)
@@ -513,11 +513,12 @@ namespace Swap_Configuration.AISG
 							strings.Add("Antenna number " + ba[6].ToString());
 							if (isResponse)
 							{
-								// The payload's first byte is the return code, so alarm codes
-								// follow from offset 7 for payload length minus one bytes.
-								for (int i = 0; i < payloadLength - 1; i++)
+								// The payload's first bytes are the antenna number and the return
+								// code, so alarm codes follow from offset 8 for payload length
+								// minus two bytes.
+								for (int i = 0; i < payloadLength - 2; i++)
 								{// first response byte is ident Response Code
-									strings.Add(string.Format("Alarm number {0}{1}.", i + 1, InterpretReturnCodeForSecondaryDevices(ba[7 + i])));
+									strings.Add(string.Format("Alarm number {0}{1}.", i + 1, InterpretReturnCodeForSecondaryDevices(ba[8 + i])));
 								}
 							}
 							break;
@@ -797,9 +798,9 @@ namespace Swap_Configuration.AISG
 			switch (adf._format)
 			{
 				case DisplayFormat.Text:
-					// Text length comes from the frame's payload length at offsets 4 and 5, capped
-					// at the field's defined length.
-					int length = GetInt16(buffer, 4);
+					// Text length comes from the frame's payload length at offsets 4 and 5, less
+					// the bytes between offset 6 and the data, capped at the field's defined length.
+					int length = GetInt16(buffer, 4) - (offset - 6);
 					length = Math.Min(length, adf._length);
 					return text + ByteArrayToAsciiString(buffer, offset, length, DisplayFormat.Text);
 				case DisplayFormat.uInt16:
@@ -810,11 +811,11 @@ namespace Swap_Configuration.AISG
 						int index = offset + i * 2;
 						if (adf._format == DisplayFormat.int16)
 						{
-							res.Append(Get_uInt16(buffer, index).ToString());
+							res.Append(unchecked((short)GetInt16(buffer, index)).ToString());
 						}
 						else
 						{
-							res.Append(GetInt16(buffer, index).ToString());
+							res.Append(Get_uInt16(buffer, index).ToString());
 						}
 						res.Append(" ");
 					}
