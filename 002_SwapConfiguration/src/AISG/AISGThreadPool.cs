@@ -98,14 +98,21 @@ namespace Swap_Configuration.AISG
                     //run the test case and output the test result
                     AISGTask.ScriptTaskEventArgs e = new AISGTask.ScriptTaskEventArgs();
                     // The named method must be public static, take a single List<object> and
-                    // return Global.TestResult, or the cast or call throws on the worker thread.
-                    e.TestResults = (Global.TestResult)task.ClassName.InvokeMember(
-                        task.MethodName,
-                        BindingFlags.Static | BindingFlags.Public | BindingFlags.InvokeMethod,
-                        null,
-                        null,
-                        new Object[] { task.Args }
-                        );
+                    // return Global.TestResult, or the task completes with a failed result.
+                    try
+                    {
+                        e.TestResults = (Global.TestResult)task.ClassName.InvokeMember(
+                            task.MethodName,
+                            BindingFlags.Static | BindingFlags.Public | BindingFlags.InvokeMethod,
+                            null,
+                            null,
+                            new Object[] { task.Args }
+                            );
+                    }
+                    catch (Exception ex)
+                    {
+                        e.TestResults = new Global.TestResult(Global.TestResult.enumTestStatus.Fail, ex.Message);
+                    }
                     task.taskCompletedEventCallBack(e);
                 }
                 else
