@@ -672,12 +672,12 @@ namespace Swap_Configuration.AISG
                                 if (AISGComm.msg_in.payload[1] == 0x00)
                                 {
                                     // Worked example: bytes 0x2C and 0x01 give 0x2C | (0x01 << 8)
-                                    // = 300. The value is unsigned, so a negative tilt arrives as
-                                    // a value of 32768 or more.
+                                    // = 300. The value is signed 16-bit, so bytes 0xF6 and 0xFF
+                                    // give -10.
                                     if (AISGComm.msg_in.payload.Length == 4)
                                     {
                                         Subunits[antennaGetTilt_args.subunitNr - 1].TiltValue =
-                                            AISGComm.msg_in.payload[2] | (AISGComm.msg_in.payload[3] << 8);
+                                            (short)(AISGComm.msg_in.payload[2] | (AISGComm.msg_in.payload[3] << 8));
                                         return InvokeProcedure.enumRetVal.no_error;
                                     }
                                 }
@@ -1443,6 +1443,14 @@ namespace Swap_Configuration.AISG
             public MRETSubunit(Subunit src)
                 : base(src)
             {
+                MRETSubunit m = src as MRETSubunit;
+                if (m != null)
+                {
+                    TiltValue = m.TiltValue;
+                    MaxRetractedSensorPosition = m.MaxRetractedSensorPosition;
+                    MaxExtendedSensorPosition = m.MaxExtendedSensorPosition;
+                    CurrentSensorPosition = m.CurrentSensorPosition;
+                }
             }
 
             public int TiltValue { get; set; }
