@@ -57,11 +57,12 @@ namespace Swap_Configuration.AISG
             AckNo++; AckNo = (Byte)(AckNo & 0x07); Busy = false; PollStopWatch.Restart();
             if (AISGComm.msg_in.payload.Length > 0)
             {
-              if (AISGComm.msg_in.payload[0] == 0x00)
+              if ((AISGComm.msg_in.payload[0] == 0x00) && (AISGComm.msg_in.payload.Length > 1))
               {
                 // payload[1] holds the subunit count. Subunits are named from "1" upward, matching
                 // the 1-based numbers the other procedures send. A count of zero adds nothing and
                 // still returns no_error.
+                Subunits = new List<TMASubunit>();
                 for (int i = 0; i < AISGComm.msg_in.payload[1]; i++)
                 {
                   Subunits.Add(new TMASubunit((i + 0x01).ToString()));
@@ -788,7 +789,7 @@ namespace Swap_Configuration.AISG
       public enum enumMode { enumUnknown = -1, enumAmplifier = 0x00, enumBypass = 0x01 }
 
       public TMASubunit(String subunitNr) : base(subunitNr) { }
-      public TMASubunit(Subunit src) : base(src) { }
+      public TMASubunit(Subunit src) : base(src) { TMASubunit tmaSrc = src as TMASubunit; if (tmaSrc != null) { Mode = tmaSrc.Mode; GainFigure = tmaSrc.GainFigure; MinGain = tmaSrc.MinGain; MaxGain = tmaSrc.MaxGain; GainRes = tmaSrc.GainRes; } }
 
       public TMASubunit.enumMode Mode { get; set; }
 
