@@ -13,9 +13,9 @@ namespace Swap_Configuration
     {
         /// <summary>
         /// Parsed once when the class is first touched; the text must stay in a form
-        /// Convert.ToDateTime accepts under the current culture, or type initialization fails.
+        /// Convert.ToDateTime accepts under the invariant culture, or type initialization fails.
         /// </summary>
-        public static DateTime DB9BuildeDate = Convert.ToDateTime("Aug 10 2023 00:00:00");
+        public static DateTime DB9BuildeDate = Convert.ToDateTime("Aug 10 2023 00:00:00", System.Globalization.CultureInfo.InvariantCulture);
         public static GlobalSettings globalSettings;
         public class Parameter
         {
