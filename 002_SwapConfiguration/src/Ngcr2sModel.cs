@@ -204,10 +204,11 @@ namespace Swap_Configuration
                     // to its header or bands never reach this model or the other sub-models.
                     Ngcr2sModel subModel = this.Clone() as Ngcr2sModel;
                     subModel.RetIndex = i;
-                    // The sub-model's ret map keeps this entry's separators but renumbers its
-                    // bands from 1, e.g. "3;5,6" becomes "1;2,3", matching the renumbered bands
-                    // below.
-                    subModel.Header.RetMap = BuildSubRetMapString(retmaps[i]);
+                    // With several map entries the sub-model's ret map keeps this entry's
+                    // separators but renumbers its bands from 1, e.g. "3;5,6" becomes "1;2,3",
+                    // matching the renumbered bands below; a single entry is kept as loaded,
+                    // matching the bands kept as loaded.
+                    subModel.Header.RetMap = retmapsCount > 1 ? BuildSubRetMapString(retmaps[i]) : retmaps[i];
                     subModel.Header.SbtMap = sbtmaps[i];
                     subModel.Header.AilpMap = ailpmaps[i];
                     if (retmapsCount > 1)
