@@ -315,8 +315,8 @@ namespace Swap_Configuration.TestTilt
                 AISGComm.msg_out.parameters.user = new AISGComm.Identifier.USER_GROUP();
               
                 AISGComm.msg_out.parameters.user.unique_id = Utils.stringToBytes(sharedScriptArgs.DeviceID);
-                // Address 0x01 is always assigned, whatever address the device table holds.
-                AISGComm.msg_out.parameters.user.hdlc_address = 0x01;
+                // The address held in the device table is assigned.
+                AISGComm.msg_out.parameters.user.hdlc_address = device.Address;
                 Utils.sleep(100);
                 AISGComm.SendMsgWithTimeOut(300);
                 // Send XID command for address assignment
