@@ -1419,8 +1419,8 @@ namespace Swap_Configuration.TestTilt
                                 }
 
                                 // Both the "AN" and "CP" prefixes are accepted, but the echoed
-                                // command must match the one sent. A mismatched reply falls
-                                // through to the flag checks.
+                                // command must match the one sent. A mismatched reply is
+                                // reported as an error.
                                 if ((AISGComm.msg_in.payload[0] == anByte[0] && AISGComm.msg_in.payload[1] == anByte[1]
                                     || AISGComm.msg_in.payload[0] == cpByte[0] && AISGComm.msg_in.payload[1] == cpByte[1])
                                     && AISGComm.msg_in.payload[2] == Command)
@@ -2294,6 +2294,14 @@ namespace Swap_Configuration.TestTilt
                                         }
                                         return testResult;
                                     }
+                                    else
+                                    {
+                                        testResult.UpdateResult(Output.LogTest.Error("Invalid Retcode: 0x" + Utils.GetHexString(AISGComm.msg_in.payload[paramLength])));
+                                    }
+                                }
+                                else
+                                {
+                                    testResult.UpdateResult(Output.LogTest.Error("Invalid prefix or command in response."));
                                 }
                             }
 
@@ -3265,11 +3273,12 @@ namespace Swap_Configuration.TestTilt
                     }
                 }
 
-                // A missing subunit is only logged here; the dereferences that follow throw, and
-                // the finally block throws again on subunit.
+                // A missing subunit is logged and the method returns; the finally block skips its
+                // subunit steps.
                 if (subunit == null)
                 {
                     testResult.AddResult(Output.LogTest.Error("Subunit " + scriptArgs.SubunitNr + " is null"));
+                    return testResult;
                 }
 
                 string traceInfo = string.Empty;
@@ -3639,7 +3648,7 @@ namespace Swap_Configuration.TestTilt
             }
             finally
             {
-                if (testResult.status == Global.TestResult.enumTestStatus.Fail)
+                if (subunit != null && testResult.status == Global.TestResult.enumTestStatus.Fail)
                 {
                     // In STEP mode a failure also ends the run, since the next step target would
                     // be based on an unknown position.
@@ -3672,7 +3681,7 @@ namespace Swap_Configuration.TestTilt
                 }
 
 
-                if (dut.ProcessingStatus == enumProcessingStatus.Stop)
+                if (subunit != null && dut.ProcessingStatus == enumProcessingStatus.Stop)
                 {
                     if (!Global.globalSettings.FailureLogOnly)
                     {
