@@ -282,7 +282,7 @@ namespace Swap_Configuration
                 //The following if/else is use for detect the motor number. if not, will be cause a problem on the final mapping report excel.
                 if (testParam.IsMultiSingle)
                 {
-                    if (dut.Information.ProductType.ToUpper().Contains("COMMRET"))
+                    if (dut.Information.ProductType.ToUpper().Contains("COMMRET") && !dut.Information.ProductType.ToUpper().Contains("COMMRET1"))
                     {
                         // The TiltID is the last SuffixDigits characters of the ID, upper-cased so
                         // it compares with the upper-cased Array_ID. If no config matches, MotoNum
@@ -465,10 +465,9 @@ namespace Swap_Configuration
                 duts.Clear();
                 foreach (DUT dut in _dutTable)
                 {
-                    // This is a substring match. Matching DUTs are removed from _dutTable straight
-                    // away, so a DUT whose product type contains several model names joins only
-                    // the first model's system.
-                    if (dut.Information.ProductType.ToUpper().Contains(ret))
+                    // This is an exact match on the upper-cased product type. Matching DUTs are
+                    // removed from _dutTable straight away.
+                    if (dut.Information.ProductType.ToUpper() == ret)
                     {
                         duts.Add(dut);
                     }
@@ -599,6 +598,8 @@ namespace Swap_Configuration
 
             if (_retSystemList == null) _retSystemList = new List<RETSystem>();
             _retSystemList.Clear();
+            AllSubunitIDList.Clear();
+            ActivatedSubunitID = string.Empty;
             if (_dutTable == null) _dutTable = new List<DUT>();
             _dutTable.Clear();
 

@@ -74,9 +74,6 @@ namespace Swap_Configuration
             int errors = 0;
             try
             {
-                // The one-by-one queue holds subunits of the old plan; it must not outlive it.
-                Global.TiltTestPlanDoc.AllSubunitIDList.Clear();
-                Global.TiltTestPlanDoc.ActivatedSubunitID = string.Empty;
                 errors = Global.TiltTestPlanDoc.createNewTestPlan();
             }
             catch (Exception ex)
