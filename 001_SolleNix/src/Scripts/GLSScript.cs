@@ -425,12 +425,12 @@ namespace SolleNix.Scripts
                             }
                             return AISGResult;
                         }
-                        else if(payloadOffset > 0)
+                        else
                         {
                             // The completion code is also checked one byte earlier, so a parameter
                             // error is still seen when payloadOffset has been moved forward but
                             // the reply does not carry the extra byte.
-                            if (AISGComm.msg_in.payload[payloadOffset - 1] == (byte)AISGComm.AISG_COMPLETION.CD_PARAMETERS)
+                            if (payloadOffset > 0 && AISGComm.msg_in.payload[payloadOffset - 1] == (byte)AISGComm.AISG_COMPLETION.CD_PARAMETERS)
                             {
                                 for (int i = payloadOffset; i < AISGComm.msg_in.payload.Length; i++)
                                 {
@@ -438,6 +438,7 @@ namespace SolleNix.Scripts
                                 }
                                 return AISGResult;
                             }
+                            AISGResult.UpdateResult(LogTest.Error(AISGComm.RETCODE.ConvertToString(AISGComm.msg_in.payload[payloadOffset], device.ProdNr)));
                         }
                     }
                     if (AISGComm.CheckErrorInDecodeMsgInResult(ret, (int)AISGComm.CHECK.WRONG_ACK))

@@ -577,9 +577,9 @@ namespace SolleNix.Scripts
                             }
                             return TestResult;
                         }
-                        else if (startPos > 0)
+                        else
                         {
-                            if (AISG.AISGComm.msg_in.payload[startPos - 1] == 11)
+                            if (startPos > 0 && AISG.AISGComm.msg_in.payload[startPos - 1] == 11)
                             {
                                 // ERROR RECEIVED 0x0B..Not Supported
                                 for (int i = startPos; i < AISG.AISGComm.msg_in.payload.Length; i++)
@@ -588,6 +588,7 @@ namespace SolleNix.Scripts
                                 }
                                 return TestResult;
                             }
+                            TestResult.UpdateResult(LogTest.Error(AISG.AISGComm.RETCODE.ConvertToString(AISG.AISGComm.msg_in.payload[startPos], device.ProdNr)));
                         }
                     }
                     // The ACK, SEQ and EP flags are checked even after a parsed response, so a

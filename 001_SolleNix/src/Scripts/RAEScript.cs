@@ -664,6 +664,7 @@ namespace SolleNix.Scripts
                                     return result;
                                 }
                             }
+                            result.UpdateResult(LogTest.Error(AISGComm.RETCODE.ConvertToString(AISGComm.msg_in.payload[PayloadPosition],device.ProdNr)));
                         }
                     }
 

@@ -769,6 +769,7 @@ namespace SolleNix.Scripts
 
                                 }
                             }
+                            testResult.UpdateResult(CSLog.Output.LogTest.Error(AISGComm.RETCODE.ConvertToString(AISGComm.msg_in.payload[ParameterPosition], device.ProdNr)));
                         }
 
 

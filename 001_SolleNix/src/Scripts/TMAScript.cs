@@ -685,11 +685,11 @@ namespace SolleNix.Scripts
                             }
                             return result;
                         }
-                        else if (payLoadPos > 0)
+                        else
                         {
                             // When the error code sits one octet earlier than expected, the return
                             // codes start at payLoadPos.
-                            if (msg_in.payload[payLoadPos - 1] == (byte)enumAISGResponseCode.responseCodeErrorMessage)
+                            if (payLoadPos > 0 && msg_in.payload[payLoadPos - 1] == (byte)enumAISGResponseCode.responseCodeErrorMessage)
                             {
                                 for (int i = payLoadPos; i < msg_in.payload.Length; i++)
                                 {
@@ -697,6 +697,7 @@ namespace SolleNix.Scripts
                                 }
                                 return result;
                             }
+                            result.UpdateResult(CSLog.Output.LogTest.Error(RETCODE.ConvertToString(msg_in.payload[payLoadPos], device.ProdNr)));
                         }
 
                     }
