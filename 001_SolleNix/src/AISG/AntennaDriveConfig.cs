@@ -5,6 +5,7 @@ namespace SolleNix.AISG
     /// <summary>
     /// Defaults are zero and empty strings, so an unset drive never holds null IDs.
     /// </summary>
+    [System.Serializable]
     public class AntennaDriveConfig
     {
         public int Band_Num { get; set; } = 0;
