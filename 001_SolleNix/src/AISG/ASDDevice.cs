@@ -39,6 +39,7 @@ namespace SolleNix.AISG
         /// </summary>
         public ASDDevice(ASDDevice src_device) : base(src_device.UniqueID, src_device.Address)
         {
+            DeviceType = enumDeviceType.enumASDDevice;
             Subunits = new List<ASDSubunit>();
             Subunits.Clear();
 

@@ -56,11 +56,12 @@ namespace SolleNix.AISG
         }
 
         /// <summary>
-        /// The copy keeps the ID, address and subunits of the source. The device type and the link
-        /// counters come only from the base constructor.
+        /// The copy keeps the ID, address and subunits of the source. The link counters come only
+        /// from the base constructor.
         /// </summary>
         public GLSDevice(GLSDevice src_device) : base(src_device.UniqueID, src_device.Address)
         {
+            DeviceType = enumDeviceType.enumGLSDevice;
             Subunits = new List<GLSSubunit>();
             Subunits.Clear();
             foreach (GLSSubunit subunit in src_device.Subunits)

@@ -37,11 +37,12 @@ namespace SolleNix.AISG
 
         /// <summary>
         /// The copy rebuilds Subunits from src_device. Only UniqueID and Address are passed to the
-        /// base; DeviceType is not set here.
+        /// base.
         /// </summary>
         public MRETDevice(MRETDevice src_device)
             : base(src_device.UniqueID, src_device.Address)
         {
+            DeviceType = enumDeviceType.enumMRETDevice;
             Subunits = new List<MRETDevice.MRETSubunit>();
             Subunits.Clear();
             foreach (var item in src_device.Subunits)
@@ -392,11 +393,12 @@ namespace SolleNix.AISG
                                     if (AISGComm.msg_in.payload.Length == 4)
                                     {
                                         // The tilt arrives little-endian in payload[2..3]: bytes
-                                        // 0x2C, 0x01 give 0x012C = 300. Only a payload of exactly
+                                        // 0x2C, 0x01 give 0x012C = 300, and 0xF6, 0xFF give -10
+                                        // (signed 16-bit). Only a payload of exactly
                                         // four bytes is accepted; any other length falls through
                                         // to the alarm check and then to invalid_response, leaving
                                         // TiltValue unchanged.
-                                        Subunits[invoke_args.subunitNr - 1].TiltValue = AISGComm.msg_in.payload[2] | (AISGComm.msg_in.payload[3] << 8);
+                                        Subunits[invoke_args.subunitNr - 1].TiltValue = (short)(AISGComm.msg_in.payload[2] | (AISGComm.msg_in.payload[3] << 8));
                                         return InvokeProcedure.enumRetVal.no_error;
                                     }
                                 }
@@ -627,8 +629,7 @@ namespace SolleNix.AISG
         }
 
         /// <summary>
-        /// One antenna of the device. TiltValue holds the raw 16-bit value read from the device, in
-        /// the range 0..65535.
+        /// One antenna of the device. TiltValue holds the signed 16-bit value read from the device.
         /// </summary>
         [Serializable]
         public class MRETSubunit : Subunit
@@ -642,7 +643,12 @@ namespace SolleNix.AISG
             public MRETSubunit(Subunit src)
                 : base(src)
             {
-
+                MRETSubunit m = src as MRETSubunit;
+                if (m != null)
+                {
+                    SupportedFunctions = m.SupportedFunctions;
+                    TiltValue = m.TiltValue;
+                }
             }
             public byte SupportedFunctions { get; set; } = 0;
             public int TiltValue { get; set; }

@@ -78,7 +78,8 @@ namespace SolleNix.AISG
 
         /// <summary>
         /// The copy gets fresh RAESubunit objects built through the Subunit copy constructor.
-        /// Base-level members other than the ID and address come only from the base constructor.
+        /// Base-level members other than the ID, address and device type come only from the base
+        /// constructor.
         /// </summary>
         public RAEDevice(RAEDevice src_device)
            : base(src_device.UniqueID, src_device.Address)

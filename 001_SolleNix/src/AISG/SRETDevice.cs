@@ -62,8 +62,8 @@ namespace SolleNix.AISG
                         Busy = false;
                         PollStopWatch.Restart();
                         // Result byte 0 is the return code. Entries from byte 1 on are copied as
-                        // alarm codes only when the reply holds more than the return code alone.
-                        if (AISGComm.msg_in.payload.Length > 1)
+                        // alarm codes; a return code alone means no active alarm.
+                        if (AISGComm.msg_in.payload.Length > 0)
                         {
                             if (AISGComm.msg_in.payload[0] == 0)
                             {
@@ -76,7 +76,7 @@ namespace SolleNix.AISG
                                 }
                                 return InvokeProcedure.enumRetVal.no_error;
                             }
-                            else if (AISGComm.msg_in.payload[1] == 11)
+                            else if (AISGComm.msg_in.payload.Length > 1 && AISGComm.msg_in.payload[1] == 11)
                                 return InvokeProcedure.enumRetVal.fail_retcode;
                         }
                     }
@@ -256,10 +256,9 @@ namespace SolleNix.AISG
                                 if (AISGComm.msg_in.payload.Length == 3)
                                 {
                                     // Tilt arrives as two payload bytes, low byte first. Example:
-                                    // payload {0, 0x2C, 0x01} gives 0x012C = 300. The int is built
-                                    // from bytes, so the value is 0..65535 and never negative
-                                    // here.
-                                    Subunits[0].TiltValue = AISGComm.msg_in.payload[1] | (AISGComm.msg_in.payload[2] << 8);
+                                    // payload {0, 0x2C, 0x01} gives 0x012C = 300. The value is
+                                    // signed 16-bit, so bytes 0xF6 and 0xFF give -10.
+                                    Subunits[0].TiltValue = (short)(AISGComm.msg_in.payload[1] | (AISGComm.msg_in.payload[2] << 8));
                                     return InvokeProcedure.enumRetVal.no_error;
                                 }
                             }
@@ -577,7 +576,16 @@ namespace SolleNix.AISG
             {
             }
             public SRETSubunit(Subunit src) : base (src)
-            { }
+            {
+                SRETSubunit s = src as SRETSubunit;
+                if (s != null)
+                {
+                    TiltValue = s.TiltValue;
+                    MaxRetractedSensorPosition = s.MaxRetractedSensorPosition;
+                    MaxExtendedSensorPosition = s.MaxExtendedSensorPosition;
+                    CurrentSensorPosition = s.CurrentSensorPosition;
+                }
+            }
 
             public int TiltValue { get; set; }
             /// <summary>

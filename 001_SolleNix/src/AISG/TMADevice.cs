@@ -32,6 +32,7 @@ namespace SolleNix.AISG
         public TMADevice (TMADevice src_device) :
             base(src_device.UniqueID, src_device.Address)
         {
+            this.DeviceType = enumDeviceType.enumTMADevice;
             this.Subunits = new List<TMASubunit>();
             this.Subunits.Clear();
             foreach (TMASubunit curr_subunit in src_device.Subunits)
