@@ -203,10 +203,10 @@ namespace SolleNix.UserControls
       {
         SetControlEnabled(false);
 
-        // The tilt box holds degrees, but the device takes tenths as an unsigned value. For
-        // example, 3.5 becomes 35 and is sent as { 0x23, 0x00 }, low byte first. A negative or
-        // non-numeric entry throws, and the message goes to the alarm box.
-        uint currTilt = Convert.ToUInt32(Convert.ToDouble(txtCurrTilt.Text) * 10);
+        // The tilt box holds degrees, but the device takes tenths as a signed value. For
+        // example, 3.5 becomes 35 and is sent as { 0x23, 0x00 }, low byte first. A non-numeric
+        // entry throws, and the message goes to the alarm box.
+        int currTilt = Convert.ToInt32(Convert.ToDouble(txtCurrTilt.Text) * 10);
         _dut.DeliveryParam = new byte[] { ((byte)(currTilt & 0xff)), ((byte)((currTilt >> 8) & 0xff)) };
 
         TestResult tRes = AisgTaskScript.Run(typeof(SRETScript), "SET_TILT", _dut, _subunitNr);
