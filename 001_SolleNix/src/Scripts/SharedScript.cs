@@ -1031,8 +1031,8 @@ namespace SolleNix.Scripts
             testResult.UpdateResult(Scripts.SharedScript.testPrerequisites(ref device, scriptArgs.dut));
             if (testResult.status == TestResult.enumTestStatus.Pass)
             {
-                // XID sent to the broadcast address assigns HDLC address 1 to the device whose
-                // unique ID matches.
+                // XID sent to the broadcast address assigns the device table's HDLC address to the
+                // device whose unique ID matches.
                 AISGComm.msg_out.address = 0xff;
                 AISGComm.msg_out.frameType = 0xaf; //XID
                 AISGComm.msg_out.seqNo = 0;
@@ -1041,7 +1041,7 @@ namespace SolleNix.Scripts
                 AISGComm.msg_out.parameters = new AISGComm.Identifier();
                 AISGComm.msg_out.parameters.user = new AISGComm.Identifier.USER_GROUP();
                 AISGComm.msg_out.parameters.user.unique_id = Utils.stringToBytes(scriptArgs.dut.Information.DeviceID);
-                AISGComm.msg_out.parameters.user.hdlc_address = 0x01;
+                AISGComm.msg_out.parameters.user.hdlc_address = device.Address;
 
                 Utils.sleep(100);
                 AISGComm.SendMsgWithTimeOut(device.COMPort, 300);

@@ -230,8 +230,8 @@ namespace Swap_Configuration.TestTilt
                 AISGComm.msg_out.parameters = new AISGComm.Identifier();
                 AISGComm.msg_out.parameters.user = new AISGComm.Identifier.USER_GROUP();
                 AISGComm.msg_out.parameters.user.unique_id = Utils.stringToBytes(share_args.DeviceID);
-                // This always assigns HDLC address 1.
-                AISGComm.msg_out.parameters.user.hdlc_address = 1;
+                // The address held in the device table is assigned.
+                AISGComm.msg_out.parameters.user.hdlc_address = localDevice.Address;
                 AISGComm.SendMsgWithTimeOut(500);
                 if (AISGComm.aisg_no_reply)
                 {
