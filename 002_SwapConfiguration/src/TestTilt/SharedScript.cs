@@ -3752,6 +3752,7 @@ namespace Swap_Configuration.TestTilt
                 if (subunit == null)
                 {
                     testResult.AddResult(Output.LogTest.Error("Subunit " + scriptArgs.SubunitNr + " is null"));
+                    return testResult;
                 }
 
                 string traceInfo = string.Empty;
@@ -4101,7 +4102,7 @@ namespace Swap_Configuration.TestTilt
             }
             finally
             {
-                if (testResult.status == Global.TestResult.enumTestStatus.Fail)
+                if (subunit != null && testResult.status == Global.TestResult.enumTestStatus.Fail)
                 {
                     if (subunit.TestParam.MovingRange.ToUpper() == "STEP")
                     {
@@ -4129,7 +4130,7 @@ namespace Swap_Configuration.TestTilt
                 }
 
 
-                if (dut.ProcessingStatus == enumProcessingStatus.Stop)
+                if (subunit != null && dut.ProcessingStatus == enumProcessingStatus.Stop)
                 {
                     if (!Global.globalSettings.FailureLogOnly)
                         AddedTestRecord(scriptArgs.system, dut, subunit, testResult);
