@@ -227,8 +227,12 @@ namespace Swap_Configuration.AISG
             
             AISGThreadPool.getSharedAISGThreadPool().EnqueueTask(task);
 
-            if(timer != null)
-            timer.Change(TIME_INTERVAL_IN_MILLISECONDS, System.Threading.Timeout.Infinite);
+            System.Threading.Timer t = timer;
+            if(t != null)
+            {
+                try { t.Change(TIME_INTERVAL_IN_MILLISECONDS, System.Threading.Timeout.Infinite); }
+                catch (ObjectDisposedException) { }
+            }
         }
 
         public void run() {
@@ -239,13 +243,14 @@ namespace Swap_Configuration.AISG
         }
 
         /// <summary>
-        /// Waits for a running poll to finish; the timer object is only dropped, so a tick already
-        /// queued may still re-arm it.
+        /// Waits for a running poll to finish, then disposes the timer, so no pending tick fires.
         /// </summary>
         public void stop()
         {
             while (_isBusy) Utils.sleep(10);
+            System.Threading.Timer t = timer;
             timer = null;
+            if (t != null) t.Dispose();
         }
 
         public bool IsRunning() {

@@ -520,14 +520,14 @@ namespace Swap_Configuration.AISG {
 		/// <returns>int representation of Raw Value byte array</returns>
 		public uint ConvertRawValueToUInt()
 		{
-			int sum = 0;
+			uint sum = 0;
 			for (int i=0; i<_rawValue.Length; i++)
 			{
-				sum += (_rawValue[i] << (8*i));
+				sum += ((uint)_rawValue[i] << (8*i));
 			}
-			// Convert.ToUInt32 throws OverflowException when sum is negative, which happens for a
-			// 4-byte value with the top bit set.
-			return Convert.ToUInt32(sum);
+			// The sum is built in a uint, so a 4-byte value with the top bit set keeps its
+			// unsigned value.
+			return sum;
 		}
 
 		/// <summary>
