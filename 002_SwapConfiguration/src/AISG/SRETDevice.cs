@@ -744,10 +744,10 @@ namespace Swap_Configuration.AISG
                                         if (AISGComm.msg_in.payload.Length == 3)
                                         {
 
-                                            // The tilt is little-endian and unsigned, with the low
+                                            // The tilt is little-endian and signed, with the low
                                             // byte first. For example, 0x2C, 0x01 gives 300, and
-                                            // values from 0x8000 up stay positive.
-                                            Subunits[0].TiltValue = AISGComm.msg_in.payload[1] + ((int)AISGComm.msg_in.payload[2] << 8);
+                                            // 0xF6, 0xFF gives -10.
+                                            Subunits[0].TiltValue = (short)(AISGComm.msg_in.payload[1] + ((int)AISGComm.msg_in.payload[2] << 8));
                                             return InvokeProcedure.enumRetVal.no_error;
                                         }
                                     }
