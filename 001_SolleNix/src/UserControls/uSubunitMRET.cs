@@ -196,8 +196,8 @@ namespace SolleNix.UserControls
         }
 
         /// <summary>
-        /// Each field is fetched with its own command, and the outcomes are merged into the
-        /// existing result instead of replacing it. Validation runs once after the loop. An
+        /// Each field is fetched with its own command, and the outcomes are merged into a fresh
+        /// result started for this read. Validation runs once after the loop. An
         /// exception on one field skips the fields after it, but the display still refreshes.
         /// </summary>
         private void RunGetDeviceData(enumFieldNo[] fieldNos)
@@ -205,6 +205,7 @@ namespace SolleNix.UserControls
             try
             {
                 SetControlEnabled(false);
+                result = new TestResult(TestResult.enumTestStatus.Pass);
 
                 foreach (enumFieldNo fieldNo in fieldNos)
                 {
@@ -435,11 +436,9 @@ namespace SolleNix.UserControls
             {
                 if (decimal.TryParse(gain, out decimal value))
                 {
-                    var intValue = Convert.ToInt16(value * 10);
-                    // Anything above 25.5 is rejected and nothing is sent. A negative value passes
-                    // this check, but Convert.ToByte then throws for it. A product outside the
-                    // Int16 range throws in Convert.ToInt16.
-                    if (intValue > 255)
+                    var intValue = Math.Round(value * 10);
+                    // Anything above 25.5 or below zero is rejected and nothing is sent.
+                    if (intValue < 0 || intValue > 255)
                     {
                         MessageBox.Show("Invalid Gain Value: " + gain);
                         return;
