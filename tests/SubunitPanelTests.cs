@@ -37,7 +37,8 @@ namespace Tests
             Control panel = Sub(id, nr);
             Assert.Equal(NotANumber, Click(panel, "btnSetTilt", "txtCurrTilt", ""));
             Assert.Equal(NotANumber, Click(panel, "btnSetTilt", "txtCurrTilt", "abc"));
-            Assert.Equal("Value was either too large or too small for a UInt32.", Click(panel, "btnSetTilt", "txtCurrTilt", "-1"));
+            // A negative tilt is sent; the stand-in's range starts at 0.0.
+            Assert.Equal("Out of Range", Click(panel, "btnSetTilt", "txtCurrTilt", "-1"));
             Assert.Equal("Out of Range", Click(panel, "btnSetTilt", "txtCurrTilt", "12.5"));
         }
 

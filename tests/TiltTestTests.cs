@@ -92,6 +92,11 @@ namespace Tests
                 Assert.Contains("SIMANT-08", Column(form, 2));
                 Assert.All(Column(form, 15), s => Assert.Equal("Not_Test", s));
                 Assert.All(form.lvwSystems.Items.Cast<ListViewItem>(), i => Assert.True(i.Checked));
+
+                // A model whose name holds another model's name gets its own systems.
+                StartBus("--device SRET:SN00011:SIM-SRET2 --device SRET:SN00012:SIM-SRET");
+                form.btnCreatePlan_Click(null, EventArgs.Empty);
+                Assert.Equal(new[] { "SIM-SRET", "SIM-SRET2" }, Column(form, 1).OrderBy(s => s));
             }
         }
 

@@ -226,6 +226,9 @@ namespace Tests
                 Type(e, "txtGain", "17,25.6");
                 Click(e, "btnSetGain");
                 Assert.Equal("Invalid Gain Value: 25.6", Ui.Messages.Last());
+                Type(e, "txtGain", "-1");
+                Click(e, "btnSetGain");
+                Assert.Equal("Invalid Gain Value: -1", Ui.Messages.Last());
                 Click(e, "btnGetGain");
                 Assert.Equal(gain, Text(e, "txtGain"));
 
@@ -238,7 +241,7 @@ namespace Tests
         [Fact]
         public void CommandOnASilentDeviceShowsTheErrorAndFreesTheWindow()
         {
-            foreach (string[] c in new[] { new[] { "SN00001", "btnGetTilt" }, new[] { "AN00007", "btnGetAllData" } })
+            foreach (string[] c in new[] { new[] { "SN00001", "btnGetTilt", "btnGetAllDeviceData" }, new[] { "AN00007", "btnGetAllData", "btnGetAllData" } })
             {
                 frmTool tool = Open(c[0]);
                 var enabled = new System.Collections.Generic.List<bool>();
@@ -254,6 +257,10 @@ namespace Tests
                 }
                 Assert.Equal(new[] { false, true }, enabled);
                 Assert.StartsWith("Connect To BUS: Device Not Responding.", Ui.Messages.Last());
+                // Awake again, the next read reports no error.
+                int shown = Ui.Messages.Count;
+                Click(Editor(tool), c[2]);
+                Assert.Equal(shown, Ui.Messages.Count);
             }
         }
 
