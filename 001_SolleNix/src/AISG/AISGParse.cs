@@ -711,11 +711,11 @@ namespace SolleNix.AISG
                     byte ControlByte2 = ba[2];
                     // Bits 2-3 of the control byte select the S-frame type, bit 4 is poll/final,
                     // and bits 5-7 are the sequence number. Example: 0x29 gives REJ, pf 0, seq 1.
-                    int xxx = ControlByte2 & 0x0C;
-                    xxx >>= 2;
+                    int sFrameType = ControlByte2 & 0x0C;
+                    sFrameType >>= 2;
 
                     string[] SFrameCommand = new[]{ "RR (Receive ready)", "RNR (Receive not ready)", "REJ (Reject)", "SREJ (Selective reject)" };
-                    strings.Add(string.Format("S frame {0},pf {1},seq {2}", SFrameCommand[xxx], (ControlByte2 & 0x10) >> 4, (ControlByte2 & 0xE0) >> 5));
+                    strings.Add(string.Format("S frame {0},pf {1},seq {2}", SFrameCommand[sFrameType], (ControlByte2 & 0x10) >> 4, (ControlByte2 & 0xE0) >> 5));
                 }
                 else switch (control)
                 {

@@ -659,7 +659,7 @@ namespace SolleNix.AISG {
             for (int i = 0; i < _rawValue.Length; i++) {
                 val = val + ((uint)_rawValue[i] << 8 * i);
             }
-            return Convert.ToUInt32(val);
+            return val;
         }
 
         /// <summary>

@@ -90,7 +90,7 @@ namespace SolleNix.AISG
             foreach (RAESubunit subunit in src_device.Subunits)
             {
                 // The Subunit part is copied first, then the RAE-specific values.
-                Subunits.Add(new RAESubunit((Subunit)subunit)
+                Subunits.Add(new RAESubunit(subunit)
                 {
                     SupportedFunctions = subunit.SupportedFunctions,
                     WeightingFactorInfo = subunit.WeightingFactorInfo,

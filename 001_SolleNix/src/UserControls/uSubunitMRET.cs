@@ -436,9 +436,9 @@ namespace SolleNix.UserControls
             {
                 if (decimal.TryParse(gain, out decimal value))
                 {
-                    var intValue = Math.Round(value * 10);
+                    var tenths = Math.Round(value * 10);
                     // Anything above 25.5 or below zero is rejected and nothing is sent.
-                    if (intValue < 0 || intValue > 255)
+                    if (tenths < 0 || tenths > byte.MaxValue)
                     {
                         MessageBox.Show("Invalid Gain Value: " + gain);
                         return;

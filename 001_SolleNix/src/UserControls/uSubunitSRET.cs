@@ -467,8 +467,8 @@ namespace SolleNix.UserControls
                 {
                     // Gain is stored in tenths, one byte per value. For example, 17.5 becomes 175.
                     // Anything above 25.5 or below zero is refused.
-                    decimal tempShort = Math.Round(temp * 10);
-                    if (tempShort < 0 || tempShort > byte.MaxValue)
+                    decimal tenths = Math.Round(temp * 10);
+                    if (tenths < 0 || tenths > byte.MaxValue)
                     {
                         MessageBox.Show("Invalid Gain Value: " + str);
                         // Returning here skips both the set and the read-back, so no values from
