@@ -233,7 +233,7 @@ namespace Tests
         }
 
         /// <summary>
-        /// 002's INI read goes through the kernel32 stand-in: case-blind section and key, value
+        /// Swap_Configuration's INI read goes through the kernel32 stand-in: case-blind section and key, value
         /// trimmed and unquoted, empty when the key or the file is missing.
         /// </summary>
         [Fact]

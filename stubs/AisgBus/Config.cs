@@ -24,7 +24,7 @@ namespace AisgBus
         public const byte Ok = 0x00, Fail = 0x0B, OutOfRange = 0x13, UnknownProcedure = 0x19,
             UnknownParameter = 0x1E, FormatError = 0x24;
 
-        // ---- Device types (001 enumDeviceType) ----
+        // ---- Device types (SolleNix enumDeviceType) ----
         public const byte SRET = 0x01, TMA = 0x02, MRET = 0x11, ASD = 0x23, GLS = 0x25, RAE = 0x31;
 
         // ---- ASD procedure codes (as in AISGComm EP_ASD_*; ASDDevice uses 0x82/0x91/0x93/0x95/0x96/...) ----
@@ -34,11 +34,11 @@ namespace AisgBus
             AsdSetTargetAzimuth = 0x99, AsdGetTargetAzimuth = 0x9A, AsdGetAzimuth = 0x9B, AsdGetAzimuthThresholds = 0x9D,
             AsdAutoSetTilt = 0xA0, AsdAutoSetRoll = 0xA1, AsdAutoSetAzimuth = 0xA2;
 
-        // ---- GLS procedure codes (001 Scripts/Function.cs; GLSDevice reads 0xAB/0xAD) ----
+        // ---- GLS procedure codes (SolleNix Scripts/Function.cs; GLSDevice reads 0xAB/0xAD) ----
         public const byte GlsSetCoordinate = 0xAA, GlsGetCoordinate = 0xAB, GlsSetAltitude = 0xAC,
             GlsGetAltitude = 0xAD, GlsUnsolicited = 0xAE;
 
-        /// <summary>001 Global.COMMRETTypeList: these products get the vendor reads in connectToBus.</summary>
+        /// <summary>SolleNix Global.COMMRETTypeList: these products get the vendor reads in connectToBus.</summary>
         public static readonly string[] CommRetTypes = { "476275A.101", "476103A.101", "COMMRET1", "COMMRET2",
             "COMMRET2E", "COMMRET2E+", "COMMRET3", "COMMRET2S", "COMMRET2S+", "ACU-A20-N" };
         public static readonly string[] ExtCommRetTypes = { "COMMRET2S", "COMMRET2S+", "ACU-A20-N" };
@@ -60,7 +60,7 @@ namespace AisgBus
         }
 
         /// <summary>
-        /// Length of a device-data field in AISG 2.0 (001 Fields.getFieldLength), 0 when unknown.
+        /// Length of a device-data field in AISG 2.0 (SolleNix Fields.getFieldLength), 0 when unknown.
         /// </summary>
         public static int FieldLength(byte field)
         {

@@ -286,7 +286,7 @@ namespace AisgBus
             return Ok;
         }
 
-        /// <summary>RAE weighting factor data by its field number (001 Fields.enumWeightingFactorFieldNo).</summary>
+        /// <summary>RAE weighting factor data by its field number (SolleNix Fields.enumWeightingFactorFieldNo).</summary>
         static byte[] WeightingFactor(byte field)
         {
             switch (field)

@@ -101,7 +101,7 @@ namespace SolleNix.AISG
 								new object[] { task.Args });
 					} catch (Exception e) {
 						// On failure the result is also merged into the result object the first
-						// argument carries (001 and 002 script and download args); any other
+						// argument carries (SolleNix and Swap_Configuration script and download args); any other
 						// argument, or none (Args null), still completes the task.
 						args.TestResults = new TestResult(TestResult.enumTestStatus.Fail, e.Message);
 						object arg = task.Args != null && task.Args.Count > 0 ? task.Args[0] : null;

@@ -134,8 +134,8 @@ namespace Swap_Configuration
         }
 #else
         /// <summary>
-        /// SolleNix.TestResult with 002's constructors; UpdateResult keeps 002's "; " separator
-        /// (SolleNix.TestResult joins with a new line).
+        /// SolleNix.TestResult with Swap_Configuration's constructors; UpdateResult keeps its "; "
+        /// separator (SolleNix.TestResult joins with a new line).
         /// </summary>
         public class TestResult : SolleNix.TestResult
         {
