@@ -30,7 +30,21 @@ namespace SolleNix.AISG
             public UInt32 AltitudePrecision { get; set; } = 0;
 
             public GLSSubunit(string subunitNr) : base(subunitNr) { }
-            public GLSSubunit(Subunit src) : base(src) { }
+            public GLSSubunit(Subunit src) : base(src)
+            {
+                GLSSubunit s = src as GLSSubunit;
+                if (s != null)
+                {
+                    SupportedFunctions = s.SupportedFunctions;
+                    FailCode = s.FailCode;
+                    Latitude = s.Latitude;
+                    LatitudePrecision = s.LatitudePrecision;
+                    Longitude = s.Longitude;
+                    LongitudePrecision = s.LongitudePrecision;
+                    Altitude = s.Altitude;
+                    AltitudePrecision = s.AltitudePrecision;
+                }
+            }
         }
 
         private IList<GLSSubunit> _subunits;
@@ -68,17 +82,7 @@ namespace SolleNix.AISG
             {
                 // Each subunit is rebuilt through the Subunit copy constructor, so the copy holds
                 // its own subunit objects.
-                Subunits.Add(new GLSSubunit(subunit)
-                {
-                    SupportedFunctions = subunit.SupportedFunctions,
-                    FailCode = subunit.FailCode,
-                    Latitude = subunit.Latitude,
-                    LatitudePrecision = subunit.LatitudePrecision,
-                    Longitude = subunit.Longitude,
-                    LongitudePrecision = subunit.LongitudePrecision,
-                    Altitude = subunit.Altitude,
-                    AltitudePrecision = subunit.AltitudePrecision
-                });
+                Subunits.Add(new GLSSubunit(subunit));
             }
         }
 

@@ -48,7 +48,23 @@ namespace SolleNix.AISG
             public RAESubunit(Subunit src)
                 : base(src)
             {
-
+                RAESubunit s = src as RAESubunit;
+                if (s != null)
+                {
+                    SupportedFunctions = s.SupportedFunctions;
+                    WeightingFactorInfo = s.WeightingFactorInfo;
+                    WeightingFactorVer = s.WeightingFactorVer;
+                    EleTiltSmaplePointsNum = s.EleTiltSmaplePointsNum;
+                    EleTiltDeg = s.EleTiltDeg;
+                    BroadcaseBeamwidthNum = s.BroadcaseBeamwidthNum;
+                    BroadcaseBeamwidthDeg = s.BroadcaseBeamwidthDeg;
+                    FreqBandNum = s.FreqBandNum;
+                    FreqBands = s.FreqBands;
+                    RFPortNum = s.RFPortNum;
+                    AdvancedParams = s.AdvancedParams;
+                    AmplitudePgase = s.AmplitudePgase;
+                    FailCode = s.FailCode;
+                }
             }
         }
 
@@ -89,23 +105,8 @@ namespace SolleNix.AISG
             Subunits.Clear();
             foreach (RAESubunit subunit in src_device.Subunits)
             {
-                // The Subunit part is copied first, then the RAE-specific values.
-                Subunits.Add(new RAESubunit(subunit)
-                {
-                    SupportedFunctions = subunit.SupportedFunctions,
-                    WeightingFactorInfo = subunit.WeightingFactorInfo,
-                    WeightingFactorVer = subunit.WeightingFactorVer,
-                    EleTiltSmaplePointsNum = subunit.EleTiltSmaplePointsNum,
-                    EleTiltDeg = subunit.EleTiltDeg,
-                    BroadcaseBeamwidthNum = subunit.BroadcaseBeamwidthNum,
-                    BroadcaseBeamwidthDeg = subunit.BroadcaseBeamwidthDeg,
-                    FreqBandNum = subunit.FreqBandNum,
-                    FreqBands = subunit.FreqBands,
-                    RFPortNum = subunit.RFPortNum,
-                    AdvancedParams = subunit.AdvancedParams,
-                    AmplitudePgase = subunit.AmplitudePgase,
-                    FailCode = subunit.FailCode
-                });
+                // The subunit copy constructor copies the Subunit part, then the RAE-specific values.
+                Subunits.Add(new RAESubunit(subunit));
             }
         }
 
