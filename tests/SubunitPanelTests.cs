@@ -51,9 +51,26 @@ namespace Tests
         [InlineData("SN00002", 2, "btnResetSoftware")]
         [InlineData("SN00001", 1, "btnSelfTest")]
         [InlineData("SN00002", 2, "btnSelfTest")]
-        public void RetCommandRunsWithoutError(string id, int nr, string button)
+        [InlineData("SN00002", 2, "btnSelfTest", "--busy 2")]
+        public void RetCommandRunsWithoutError(string id, int nr, string button, string busOptions = "")
         {
-            Assert.Equal("", Click(Sub(id, nr), button));
+            if (busOptions == "")
+            {
+                Assert.Equal("", Click(Sub(id, nr), button));
+                return;
+            }
+            // A device that answers RR first is polled until its reply comes.
+            Bus.Start(busOptions);
+            try
+            {
+                Form.btnScan_Click(null, EventArgs.Empty);
+                Assert.Equal("", Click(Sub(id, nr), button));
+            }
+            finally
+            {
+                Bus.Start();
+                Form.btnScan_Click(null, EventArgs.Empty);
+            }
         }
 
         [Theory]

@@ -271,11 +271,11 @@ namespace SolleNix.Scripts
             }
             else
             {
-                if (device.DeviceType == AISG.enumDeviceType.enumMRETDevice)
+                if (CommandNeedSubunitNr(Command))
                 {
-                    // For an MRET device the status octet follows the subunit number, so the read
-                    // position moves past it here. Without this, a poll reply would be read one
-                    // octet too early.
+                    // For a command that carries the subunit number the status octet follows it,
+                    // so the read position moves past it here. Without this, a poll reply would
+                    // be read one octet too early.
                     startPos++;
                 }
 

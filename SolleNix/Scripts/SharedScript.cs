@@ -606,10 +606,10 @@ namespace SolleNix.Scripts
             }
             else
             {
-                if (device.DeviceType == enumDeviceType.enumMRETDevice)
+                if (CommandNeedSubunitNr(Command) && (device.DeviceType == enumDeviceType.enumMRETDevice || device.DeviceType == enumDeviceType.enumTMADevice))
                 {
-                    // Only MRET devices shift the return code position when busy; for TMA it stays
-                    // zero in this path even though an idle TMA command adds a subunit octet.
+                    // The reply to the polled command starts with the subunit number, as when it
+                    // was sent.
                     ParameterPosition = ParameterPosition + 1;
                 }
                 if (Multi) AISGComm.msg_out = subunitundertest.Msg_Out;

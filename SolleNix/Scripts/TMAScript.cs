@@ -266,9 +266,9 @@ namespace SolleNix.Scripts
             }
             else
             {
-                // For MRET devices the response code is read one octet further in when the device
-                // is busy.
-                if (device.DeviceType == enumDeviceType.enumMRETDevice)
+                // For a command that carries the subunit number the response code is read one
+                // octet further in, as when it was sent.
+                if (CommandNeedSubunitNr(Command) == true)
                 {
                     payLoadPos++;
                 }

@@ -2642,7 +2642,7 @@ namespace Swap_Configuration.TestTilt
             {
                 // The busy path still sets paramLength, so the retcode is read from the same octet
                 // the original reply would use.
-                if (device.DeviceType == AISG.enumDeviceType.enumMRETDevice)
+                if (CommandNeedSubunitNr(Command) && device.DeviceType == AISG.enumDeviceType.enumMRETDevice)
                 {
                     paramLength++;
                 }
