@@ -200,10 +200,6 @@ namespace Swap_Configuration
                 return total;
             }
         }
-        /// <summary>
-        /// The inner loop adds the device value once per subunit, so a device with three subunits
-        /// counts three times here.
-        /// </summary>
         public int EffectiveTestedMovements
         {
             get
@@ -211,8 +207,7 @@ namespace Swap_Configuration
                 int total = 0;
                 foreach (DUT dut in DUTs)
                 {
-                    foreach (Subunit subunit in dut.Subunits)
-                        total += dut.EffectiveTestedMovements;
+                    total += dut.EffectiveTestedMovements;
                 }
                 return total;
             }

@@ -27,6 +27,14 @@ namespace Tests
             Assert.Equal(new[] { 2, 1, 1 }, system.DUTs[0].Subunits.Select(s => s.TestParam.TotalMovements));
             Assert.Equal(new[] { 2, 1 }, system.DUTs[2].Subunits.Select(s => s.TestParam.TotalMovements));
             Assert.All(system.DUTs, d => Assert.Equal(5, d.CoolDownSec));
+
+            // Each device's tested movements count once, whatever its number of subunits.
+            foreach (Subunit subunit in system.DUTs.SelectMany(d => d.Subunits))
+            {
+                subunit.Selected = true;
+                subunit.TestedMovements = subunit.TestParam.TotalMovements;
+            }
+            Assert.Equal(10, system.EffectiveTestedMovements);
         }
     }
 }
