@@ -189,87 +189,92 @@ namespace SolleNix.Scripts
             // frames with the segment sequence; it is restarted at the end on every path,
             // including failures.
             AISGPoller.getSharedInstance().stop();
-
-            AISG20DownloadArgs selectedargs = (AISG20DownloadArgs)args[0];
-            string unique = selectedargs.dut.Information.DeviceID;
-
-            testResult.UpdateResult(testPrerequisites(ref device, selectedargs.dut));
-            if (testResult.status == TestResult.enumTestStatus.Pass)
+            try
             {
-                int index = 0;
-                aisg20DownloadStartScript(testResult, device);
+                AISG20DownloadArgs selectedargs = (AISG20DownloadArgs)args[0];
+                string unique = selectedargs.dut.Information.DeviceID;
 
+                testResult.UpdateResult(testPrerequisites(ref device, selectedargs.dut));
                 if (testResult.status == TestResult.enumTestStatus.Pass)
                 {
-                    string[] filenameParts = selectedargs.filename.Split('\\');
-                    byte[] fileData = File.ReadAllBytes(selectedargs.filename);
+                    int index = 0;
+                    aisg20DownloadStartScript(testResult, device);
 
-                    int transferred = 0;
-                    int blockCounter = 0;
-                    // An empty file skips the loop entirely and goes straight to download end.
-                    while (fileData.Length > transferred)
+                    if (testResult.status == TestResult.enumTestStatus.Pass)
                     {
-                        CSLog.Output.WriteLine(string.Format("{0} of {1} bytes transferred {2:f2}%", transferred, fileData.Length, transferred / (double)fileData.Length * 100));
+                        string[] filenameParts = selectedargs.filename.Split('\\');
+                        byte[] fileData = File.ReadAllBytes(selectedargs.filename);
 
-                        // Each outer pass sends at most 512 bytes as one block, split into
-                        // segments of at most 64 bytes; e.g. a 1200-byte file gives blocks of 512,
-                        // 512 and 176, and the last splits into 64, 64 and 48.
-                        int left = Math.Min(fileData.Length - transferred, 512);
-                        int blockSegments = 0;
-                        int leftInBlock = 0;
-                        // Inner loop runs until the block's bytes are all sent; a non-Pass segment
-                        // breaks out early so the outer check below can stop the transfer.
-                        while (left > leftInBlock)
+                        int transferred = 0;
+                        int blockCounter = 0;
+                        // An empty file skips the loop entirely and goes straight to download end.
+                        while (fileData.Length > transferred)
                         {
-                            int segmentSize = Math.Min(left - leftInBlock, 64);
-                            byte[] payload = new byte[segmentSize];
+                            CSLog.Output.WriteLine(string.Format("{0} of {1} bytes transferred {2:f2}%", transferred, fileData.Length, transferred / (double)fileData.Length * 100));
 
-                            // index tracks the absolute file offset across all blocks, so it
-                            // always equals transferred after each segment.
-                            Array.Copy(fileData, index, payload, 0, segmentSize);
-                            // Short pause before every segment; a 512-byte block therefore spends
-                            // at least 8 × 30 ms sleeping.
-                            Utils.sleep(30);
+                            // Each outer pass sends at most 512 bytes as one block, split into
+                            // segments of at most 64 bytes; e.g. a 1200-byte file gives blocks of 512,
+                            // 512 and 176, and the last splits into 64, 64 and 48.
+                            int left = Math.Min(fileData.Length - transferred, 512);
+                            int blockSegments = 0;
+                            int leftInBlock = 0;
+                            // Inner loop runs until the block's bytes are all sent; a non-Pass segment
+                            // breaks out early so the outer check below can stop the transfer.
+                            while (left > leftInBlock)
+                            {
+                                int segmentSize = Math.Min(left - leftInBlock, 64);
+                                byte[] payload = new byte[segmentSize];
 
-                                aisg20DataBlockSegmentScript(testResult, device, payload);
-                                if (testResult.status != TestResult.enumTestStatus.Pass)
-                                {
-                                    break;
-                                }
+                                // index tracks the absolute file offset across all blocks, so it
+                                // always equals transferred after each segment.
+                                Array.Copy(fileData, index, payload, 0, segmentSize);
+                                // Short pause before every segment; a 512-byte block therefore spends
+                                // at least 8 × 30 ms sleeping.
+                                Utils.sleep(30);
+
+                                    aisg20DataBlockSegmentScript(testResult, device, payload);
+                                    if (testResult.status != TestResult.enumTestStatus.Pass)
+                                    {
+                                        break;
+                                    }
                             
-                            // Counters advance only after a segment passed; on failure the loop
-                            // has already broken out, so a failed segment is not counted.
-                            index += segmentSize;
-                            leftInBlock += segmentSize;
-                            transferred += segmentSize;
-                            blockSegments++;
-                        }
+                                // Counters advance only after a segment passed; on failure the loop
+                                // has already broken out, so a failed segment is not counted.
+                                index += segmentSize;
+                                leftInBlock += segmentSize;
+                                transferred += segmentSize;
+                                blockSegments++;
+                            }
 
-                        blockCounter++;
-                        if (testResult.status != TestResult.enumTestStatus.Pass)
-                        {
-                            break;
+                            blockCounter++;
+                            if (testResult.status != TestResult.enumTestStatus.Pass)
+                            {
+                                break;
+                            }
                         }
-                    }
-                    if (testResult.status == TestResult.enumTestStatus.Pass)
-                    {
-                        aisg20DownloadEndScript(testResult, device);
-                    }
-                    if (testResult.status == TestResult.enumTestStatus.Pass)
-                    {
-                        //wait for the target to restart
-                        Utils.sleep(5000);
-                        // The reconnect result is not checked, so the download still reports Pass
-                        // if the device does not come back.
-                        device.connectToBus(enum3GPPRelease.Release_19);
+                        if (testResult.status == TestResult.enumTestStatus.Pass)
+                        {
+                            aisg20DownloadEndScript(testResult, device);
+                        }
+                        if (testResult.status == TestResult.enumTestStatus.Pass)
+                        {
+                            //wait for the target to restart
+                            Utils.sleep(5000);
+                            // The reconnect result is not checked, so the download still reports Pass
+                            // if the device does not come back.
+                            device.connectToBus(enum3GPPRelease.Release_19);
+                        }
                     }
                 }
+
+                CSLog.Output.WriteLine(testResult.ConvertStatusToString());
+
+                selectedargs.Result = testResult;
             }
-
-            CSLog.Output.WriteLine(testResult.ConvertStatusToString());
-
-            selectedargs.Result = testResult;
-            AISGPoller.getSharedInstance().run();
+            finally
+            {
+                AISGPoller.getSharedInstance().run();
+            }
 
             return testResult;
         }
