@@ -837,11 +837,10 @@ namespace SolleNix.AISG
                                                 {
                                                     data = new byte[2] { AISGComm.msg_in.payload[index++], AISGComm.msg_in.payload[index++] };
                                                     // Each 16-bit record is read little-endian by
-                                                    // BitConverter on this platform, and the raw value
-                                                    // is printed with one decimal without scaling. For
-                                                    // example, bytes 0x2C 0x01 give 300, which is
-                                                    // printed as "300.0".
-                                                    bandName += Convert.ToDouble(BitConverter.ToInt16(data, 0)).ToString("0.0");
+                                                    // BitConverter on this platform, in tenths of a
+                                                    // degree. For example, bytes 0x2C 0x01 give 300,
+                                                    // which is printed as "30.0".
+                                                    bandName += (Convert.ToDouble(BitConverter.ToInt16(data, 0)) / 10).ToString("0.0");
                                                     // The exact equality works only because
                                                     // hasWholeRecords has already proven that the data
                                                     // after offset 2 is a nonzero multiple of 2. If that

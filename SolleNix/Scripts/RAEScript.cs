@@ -540,13 +540,14 @@ namespace SolleNix.Scripts
                                                
                                                 while (true)
                                                 {
-                                                    // Each value is a signed 16-bit little-endian pair.
+                                                    // Each value is a signed 16-bit little-endian pair,
+                                                    // in tenths of a degree.
                                                     // The loop stops only when the index lands exactly
                                                     // on the payload end, so an odd number of data
                                                     // octets reads past the end and throws. That
                                                     // exception is caught below as a failure.
                                                     bytevalue = new byte[] { AISGComm.msg_in.payload[digitalPosition++], AISGComm.msg_in.payload[digitalPosition++] };
-                                                    result.results += System.Convert.ToDouble(System.BitConverter.ToInt16(bytevalue,0)).ToString("0.0");
+                                                    result.results += (System.Convert.ToDouble(System.BitConverter.ToInt16(bytevalue,0)) / 10).ToString("0.0");
                                                     if (digitalPosition == AISGComm.msg_in.payload.Length)
                                                     {
                                                         break;
