@@ -4180,11 +4180,11 @@ namespace Swap_Configuration.TestTilt
 
             if (subunit.MovedToEndPosition && dut.MovedToEndPosition)
             {
-                FindRange1(args);
+                testResult = FindRange1(args);
             }
             else
             {
-                SetEndPositionAfterFindRange(args);//Move to max or to min before FindRange1  
+                testResult = SetEndPositionAfterFindRange(args);//Move to max or to min before FindRange1  
             }
 
 
