@@ -52,25 +52,25 @@ namespace Tests
         [InlineData("SN00001", 1, "btnSelfTest")]
         [InlineData("SN00002", 2, "btnSelfTest")]
         [InlineData("SN00002", 2, "btnSelfTest", "--busy 2")]
-        public void RetCommandRunsWithoutError(string id, int nr, string button, string busOptions = "")
+        public void RetCommandRunsWithoutError(string id, int nr, string button, string busOptions = null)
         {
-            if (busOptions == "")
-            {
-                Assert.Equal("", Click(Sub(id, nr), button));
-                return;
-            }
-            // A device that answers RR first is polled until its reply comes.
-            Bus.Start(busOptions);
+            // With bus options (a device that answers RR first, polled until its reply comes) the
+            // bus runs with them for this command only.
+            if (busOptions != null) Rescan(busOptions);
             try
             {
-                Form.btnScan_Click(null, EventArgs.Empty);
                 Assert.Equal("", Click(Sub(id, nr), button));
             }
             finally
             {
-                Bus.Start();
-                Form.btnScan_Click(null, EventArgs.Empty);
+                if (busOptions != null) Rescan("");
             }
+        }
+
+        private void Rescan(string busOptions)
+        {
+            Bus.Start(busOptions);
+            Form.btnScan_Click(null, EventArgs.Empty);
         }
 
         [Theory]
